@@ -169,7 +169,7 @@ namespace XDocUtility
 
         public static void MergeParamLists(XElement target, XElement source)
         {
-            target.Add(source.Elements("param").Where(a => target.Elements("param").Any(b => (string)b.Attribute("name") == (string)a.Attribute("name"))).Select(a => new XElement(a)));
+            target.Add(source.Elements("param").Where(a => !target.Elements("param").Any(b => (string)b.Attribute("name") == (string)a.Attribute("name"))).Select(a => new XElement(a)));
         }
 
         /// <summary>

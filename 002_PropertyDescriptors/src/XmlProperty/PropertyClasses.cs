@@ -15,9 +15,7 @@ using System.ComponentModel.Design;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 
-using kGateway.Evaluate;
 
-using MFCMIFC80;
 using System.Runtime.CompilerServices;
 
 using System.Text;

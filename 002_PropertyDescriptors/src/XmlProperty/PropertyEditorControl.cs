@@ -11,7 +11,6 @@ namespace XmlProperty
 	using System.Windows.Forms;
 	using System.Xml;
 
-	using EvaluateLib.Evaluate;
 	using PropertyDescriptors.XmlDialog;
 	using Microsoft.VisualC.MFC;
 	using XmlProperty.Extensions;

@@ -9,7 +9,7 @@ namespace XmlProperty
     {
         private System.ComponentModel.IContainer components = null;
 
-        private PropertyEditorDialog propertyEditor;
+        private PropertyEditorControl propertyEditor;
 
         /// <summary>
         /// Leaves the editor empty; call create afterwards to fill it.
@@ -46,7 +46,7 @@ namespace XmlProperty
             {
                 foreach (XmlNode xn in xml_secondary)
                 {
-                    propertyEditor.addSecondaryProperty(xn);
+                    propertyEditor.addProperty(xn);
                 }
             }
 
@@ -71,7 +71,7 @@ namespace XmlProperty
             {
                 foreach (XmlNode xn in xml_secondary)
                 {
-                    propertyEditor.addSecondaryProperty(xn);
+                    propertyEditor.addProperty(xn);
                 }
             }
 
@@ -109,7 +109,7 @@ namespace XmlProperty
 
         private void InitializeComponent()
         {
-            this.propertyEditor = new XmlProperty.PropertyEditorDialog();
+            this.propertyEditor = new XmlProperty.PropertyEditorControl();
             this.SuspendLayout();
             // 
             // propertyEditor

@@ -2,14 +2,10 @@ using System;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using AutoComplete;
-using ArrayElementDialog;
-using XmlPropertyInterface;
 
 namespace XmlTable {
 	public class RegexValidator {

@@ -10,7 +10,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 
-using XmlUtility;
 using MFC_Messaging;
 using Microsoft.VisualC.MFC;
 
