@@ -17,16 +17,16 @@ namespace PropertyDescriptors
         }
 
         /// <summary>
-        /// An empty Cond, or a literal true or false in either spelling, counts as enabled without
-        /// calling eval; note that "false" also returns true. Any other text goes to the evaluator.
+        /// An empty Cond or a literal true counts as enabled and a literal false as disabled, in
+        /// either spelling, without calling eval. Any other text goes to the evaluator.
         /// </summary>
         public bool isEnabled(XmlProperty.Evaluater eval)
         {
             if (string.IsNullOrWhiteSpace(this.Cond)) return true;
             if (this.Cond.Equals("true", StringComparison.OrdinalIgnoreCase)) return true;
-            if (this.Cond.Equals("false", StringComparison.OrdinalIgnoreCase)) return true;
+            if (this.Cond.Equals("false", StringComparison.OrdinalIgnoreCase)) return false;
             if (this.Cond.Equals(".true.", StringComparison.OrdinalIgnoreCase)) return true;
-            if (this.Cond.Equals(".false.", StringComparison.OrdinalIgnoreCase)) return true;
+            if (this.Cond.Equals(".false.", StringComparison.OrdinalIgnoreCase)) return false;
             return eval.Evaluate(this.Cond);
         }
 

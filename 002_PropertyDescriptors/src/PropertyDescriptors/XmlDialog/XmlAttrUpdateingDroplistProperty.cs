@@ -37,7 +37,7 @@ namespace PropertyDescriptors.XmlDialog {
             if (conditional==null) return;
             // Text changes inside attributes fire with the text node as Node, so its parent is the
             // "value" attribute whose element carries the name.
-            if (e.Node.ParentNode is XmlAttribute && e.Node.ParentNode.Name=="value" && ((XmlAttribute)e.Node.ParentNode).OwnerElement.GetAttribute("name")==sUpdateOn && UEvaluate.toBool(conditional, form, evaluate)) {
+            if (e.Node.ParentNode is XmlAttribute && e.Node.ParentNode.Name=="value" && ((XmlAttribute)e.Node.ParentNode).OwnerElement.GetAttribute("name")==sUpdateOn && global::XmlProperty.Evaluater.toBool(conditional, form, evaluate)) {
                 // Writes the current value back unchanged so the base class reprocesses it after
                 // the change.
                 SetValue(null, GetValue(null));
