@@ -29,6 +29,7 @@ namespace PropertyGridEx
         }
 
         private bool bResetTab = true;
+        private bool bEntering;
 
         private double relativeSplitterPosition = -1;
 
@@ -38,20 +39,16 @@ namespace PropertyGridEx
 
             // The grid view is found by its Text. If it is not found, no scroll or click handlers
             // are attached.
-            Control gridView = FindControl(this.Controls, "PropertyGridView");
+            Control gridView = FindControl(this.Controls, "PropertyGridView") ?? getGridControl();
             if (gridView != null)
             {
-                Type type = gridView.GetType();
-                FieldInfo fieldInfo = type.GetField("scrollBar", BindingFlags.Instance|BindingFlags.NonPublic);
-                if (fieldInfo != null) {
-                    ScrollBar scrollBar = (ScrollBar)fieldInfo.GetValue(gridView);
+                ScrollBar scrollBar = (ScrollBar)memberValue(gridView, "scrollBar", "vbar");
+                if (scrollBar != null) {
                     scrollBar.Scroll += new ScrollEventHandler(propertyGrid_Scroll);
                 }
                 gridView.MouseClick += new MouseEventHandler(gridViewMouseClick);
             }
-            oToolStrip = (ToolStrip)this.GetType().BaseType.InvokeMember("toolStrip", 
-                BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                null, this, null);
+            oToolStrip = (ToolStrip)memberValue(this, "toolStrip", "toolbar");
             if (oToolStrip != null) 
             {
                 // Replaces the toolbar renderer with the system renderer, and only when the
@@ -126,7 +123,19 @@ namespace PropertyGridEx
 
         private void propertyGrid_Enter(object sender, EventArgs e)
         {
-            tabtoGridItem(findGridItem(0));
+            // Under Mono, selecting the row editor raises Enter again before the first call
+            // returns; the nested call has nothing left to do.
+            if (bEntering)
+                return;
+            bEntering = true;
+            try
+            {
+                tabtoGridItem(findGridItem(0));
+            }
+            finally
+            {
+                bEntering = false;
+            }
         }
 
         public void tabToProperty(string name)
@@ -217,7 +226,51 @@ namespace PropertyGridEx
         public GridItemCollection getGridItems()
         {
             Control grid = getGridControl();
-            return (GridItemCollection)grid.GetType().GetField("allGridEntries", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).GetValue(grid);
+            FieldInfo field = grid.GetType().GetField("allGridEntries", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null)
+                return (GridItemCollection)field.GetValue(grid);
+            // Mono's grid view keeps no list of its rows: they are the expanded entries under the
+            // root, in the order shown, put into a collection keyed by that order.
+            GridItem root = (GridItem)memberValue(grid, "RootGridItem");
+            if (root == null)
+                return null;
+            System.Collections.SortedList rows = new System.Collections.SortedList();
+            addRows(rows, root);
+            GridItemCollection items = (GridItemCollection)Activator.CreateInstance(typeof(GridItemCollection), true);
+            typeof(GridItemCollection).GetField("list", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(items, rows);
+            return items;
+        }
+
+        private static void addRows(System.Collections.SortedList rows, GridItem parent)
+        {
+            foreach (GridItem item in parent.GridItems)
+            {
+                rows.Add(rows.Count, item);
+                if (item.Expanded)
+                    addRows(rows, item);
+            }
+        }
+
+        /// <summary>
+        /// The value of the first of the named non-public fields or properties found on the
+        /// object's type or its base types, or null: .NET Framework's name first, then Mono's.
+        /// </summary>
+        private static object memberValue(object obj, params string[] names)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (string name in names)
+            {
+                for (Type type = obj.GetType(); type != null; type = type.BaseType)
+                {
+                    FieldInfo field = type.GetField(name, flags);
+                    if (field != null)
+                        return field.GetValue(obj);
+                    PropertyInfo property = type.GetProperty(name, flags);
+                    if (property != null)
+                        return property.GetValue(obj, null);
+                }
+            }
+            return null;
         }
 
         /// <summary>
@@ -350,8 +403,7 @@ namespace PropertyGridEx
 
         public Control getGridControl()
         {
-            return (Control)typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                null, this, null);
+            return (Control)memberValue(this, "gridView", "property_grid_view");
         }
 
         public Control findGridViewEditControl()
@@ -362,6 +414,11 @@ namespace PropertyGridEx
                 if (control.GetType().ToString() == "System.Windows.Forms.PropertyGridInternal.PropertyGridView+GridViewEdit")
                 {
                     return control;
+                }
+                // Mono's edit control holds its text box.
+                if (control.GetType().ToString() == "System.Windows.Forms.PropertyGridInternal.PropertyGridTextBox")
+                {
+                    return (Control)memberValue(control, "textbox");
                 }
             }
             return null;
@@ -397,10 +454,8 @@ namespace PropertyGridEx
             get
             {
                 Control gridView = getGridControl();
-                BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
                 // Reads the label column width in pixels from the grid view.
-                PropertyInfo info = gridView.GetType().GetProperty("InternalLabelWidth", flags);
-                return (int)info.GetValue(gridView, BindingFlags.GetProperty, null, null, null);
+                return (int)memberValue(gridView, "InternalLabelWidth", "SplitterLocation");
             }
         }
 
@@ -408,10 +463,13 @@ namespace PropertyGridEx
         {
             // call: gridView.MoveSplitterTo(infoDouble) to move the splitter.
             //
-            object grid = typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                null, this, null);
-            grid.GetType().InvokeMember("MoveSplitterTo", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.InvokeMethod,
-                null, grid, new object[]{ pos });
+            Control grid = getGridControl();
+            MethodInfo move = grid.GetType().GetMethod("MoveSplitterTo", BindingFlags.Instance | BindingFlags.NonPublic);
+            if (move != null)
+                move.Invoke(grid, new object[]{ pos });
+            else if (grid.Width > 0)
+                // Mono's grid view keeps the splitter as a fraction of its width.
+                grid.GetType().GetProperty("SplitterPercent", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(grid, pos / (double)grid.Width, null);
 
             // Fix paint bug, Force the DrawFlatToolBar property to true, this will cause
             // any calls to layout to repaint correctly...
@@ -427,10 +485,7 @@ namespace PropertyGridEx
         {
             // Get the actual splitter position.
             //
-            object grid = typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                null, this, null);
-            object labelWidth = grid.GetType().InvokeMember("labelWidth", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                null, grid, null);
+            object labelWidth = memberValue(getGridControl(), "labelWidth", "SplitterLocation");
 
             int labelWidthInt = -1;
             if (labelWidth is int)
@@ -467,10 +522,7 @@ namespace PropertyGridEx
             {
                 // Call: gridView.labelWidth to get the position
                 //
-                object grid = typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                    null, this, null);
-                object labelWidth = grid.GetType().InvokeMember("labelWidth", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                    null, grid, null);
+                object labelWidth = memberValue(getGridControl(), "labelWidth", "SplitterLocation");
 
                 int labelWidthInt = -1;
                 if (labelWidth is int)
@@ -494,10 +546,7 @@ namespace PropertyGridEx
             {
                 // Call: gridView.labelWidth to get the position
                 //
-                object grid = typeof(PropertyGrid).InvokeMember("gridView", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                    null, this, null);
-                object labelWidth = grid.GetType().InvokeMember("labelWidth", BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                    null, grid, null);
+                object labelWidth = memberValue(getGridControl(), "labelWidth", "SplitterLocation");
                 // Label width divided by control width. For example, 120 / 400 gives 0.3.
                 return ((int)labelWidth/(double)Width);
             }
@@ -534,17 +583,7 @@ namespace PropertyGridEx
 
         public int getRelativeSplitterPosition()
         {
-            object grid = typeof(PropertyGrid).InvokeMember("gridView", 
-                                        BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                                        null, 
-                                        this, 
-                                        null);
-
-            object labelWidth = grid.GetType().InvokeMember("labelWidth", 
-                                                BindingFlags.GetField|BindingFlags.Instance|BindingFlags.NonPublic, 
-                                                null, 
-                                                grid, 
-                                                null);
+            object labelWidth = memberValue(getGridControl(), "labelWidth", "SplitterLocation");
             // Round it to the nearest whoile number
             return (int)Math.Round(((int)labelWidth/(double)Width)*100);
         }

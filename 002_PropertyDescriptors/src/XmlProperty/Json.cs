@@ -99,20 +99,20 @@ namespace XmlProperty
         }
         public static string Escape(string input)
         {
-            input.Replace("%", "%25");
-            input.Replace(" ", "%20");
-            input.Replace("!", "%21");
-            input.Replace("“", "%22");
-            input.Replace("#", "%23");
-            input.Replace("$", "%24");
-            input.Replace("&", "%26");
-            input.Replace("‘", "%27");
-            input.Replace("*", "%2A");
-            input.Replace("+", "%2B");
-            input.Replace(",", "%2C");
-            input.Replace("/", "%2F");
-            input.Replace("=", "%3D");
-            input.Replace("?", "%3F");
+            input = input.Replace("%", "%25");
+            input = input.Replace(" ", "%20");
+            input = input.Replace("!", "%21");
+            input = input.Replace("“", "%22");
+            input = input.Replace("#", "%23");
+            input = input.Replace("$", "%24");
+            input = input.Replace("&", "%26");
+            input = input.Replace("‘", "%27");
+            input = input.Replace("*", "%2A");
+            input = input.Replace("+", "%2B");
+            input = input.Replace(",", "%2C");
+            input = input.Replace("/", "%2F");
+            input = input.Replace("=", "%3D");
+            input = input.Replace("?", "%3F");
             return input;
         }
     }

@@ -703,10 +703,10 @@ namespace XmlProperty
 						}
 					}
 				}
-				// The follow-up work is queued at Input priority on the current thread's
-				// dispatcher, so it runs after the grid has returned from this change
-				// notification. The selected property is read inside the callback.
-				System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke
+				// The follow-up work is queued on the control's message loop, so it runs after
+				// the grid has returned from this change notification. The selected property is
+				// read inside the callback.
+				this.BeginInvoke
 				(
 					new Action(() =>
 					{
@@ -720,8 +720,7 @@ namespace XmlProperty
 							this.propertyGrid.tabToProperty(sel_prop.Name);
 						if (prop != null)
 							this.oHelpSource?.UpdateValue(prop.Name);
-					}),
-				System.Windows.Threading.DispatcherPriority.Input);
+					}));
 			}
 			catch (Exception)
 			{

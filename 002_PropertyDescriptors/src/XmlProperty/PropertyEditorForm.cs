@@ -49,6 +49,9 @@ namespace XmlProperty
                     propertyEditor.addProperty(xn);
                 }
             }
+            // The CDATA text of xml_cdata is what the InnerText types edit.
+            if (xml_cdata?.FirstChild is XmlCDataSection)
+                propertyEditor.addProperty(xml_cdata.FirstChild);
 
             propertyEditor.showProperties(xml_form, xml_data);
         }

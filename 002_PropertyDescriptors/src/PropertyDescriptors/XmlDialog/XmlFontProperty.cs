@@ -79,3 +79,13 @@ namespace PropertyDescriptors.XmlDialog
         }
     }
 }
+
+namespace PropertyDescriptors.XmlDialog
+{
+    /// <summary>
+    /// Converts between a Font and its text; System.Drawing.FontConverter does the work.
+    /// </summary>
+    public class AdvFontConverter : FontConverter
+    {
+    }
+}

@@ -164,7 +164,7 @@ namespace PropertyDescriptors.XmlDialog
                         case "InnerText":
                             property = new XmlInnerTextProperty(xml_value, xml_parameter);
                             break;
-                        case "InnerMTextLine":
+                        case "InnerMText":
                             property = new XmlInnerMTextProperty(xml_value, xml_parameter);
                             break;
                         case "AttrDrawingPoint":
