@@ -81,8 +81,14 @@ namespace XmlTable
             dataGridView1.AlternateRowsStyle = true;
 
             dataGridView1.VirtualMode = true;
+            // Rows come only from the table: a new-row line would take the place of its last row.
+            dataGridView1.AllowUserToAddRows = false;
             dataGridView1.CellValueNeeded += DataGridView1_CellValueNeeded;
             dataGridView1.CellValuePushed += DataGridView1_CellValuePushed;
+            dataGridView1.CellDoubleClick += dataGridView1_CellDoubleClick;
+            dataGridView1.DragOver += dataGridView1_DragOver;
+            dataGridView1.MouseMove += dataGridView1_MouseMove;
+            dataGridView1.DragLeave += dataGridView1_DragLeave;
         }
 
         /// <summary>
@@ -408,6 +414,7 @@ namespace XmlTable
                     dataGridView1.CurrentCell = null;
                     cDataTable.AcceptChanges();
                     cDataTable.ColumnChanged -= new DataColumnChangeEventHandler(table_CellChanged);
+                    cDataTable.TableClearing -= new DataTableClearEventHandler(table_TableClearing);
                   }
 
                   cDataTable = table;
@@ -442,6 +449,7 @@ namespace XmlTable
                     // Hooked only after rows are loaded, so filling the grid does not mark cells
                     // as changed.
                     cDataTable.ColumnChanged += new DataColumnChangeEventHandler(table_CellChanged);
+                    cDataTable.TableClearing += new DataTableClearEventHandler(table_TableClearing);
                   }
 
                   // Freeze the left most band when it is the link column
@@ -529,6 +537,8 @@ namespace XmlTable
         {
             DataGridViewRow selRow = dataGridView1.CurrentRow;
             DataRow xRow = getCurrentRow();
+            // The edit is ended on its own row first; Mono's grid would write it into the next one.
+            dataGridView1.EndEdit();
 
             if ((selRow != null) && !selRow.ReadOnly)
             {

@@ -280,7 +280,14 @@ namespace XmlTable {
 				DataGridViewRow row = this.dataGridView1.CurrentRow;
 				if (row!=null && row.ReadOnly==false)
 				{
-					this.dataGridView1.Rows.Remove(row);
+					// A bound row is deleted from its table and the view then drops it: Mono's
+					// grid removes only its own row, and writes a pending edit into the next one.
+					DataRow data = this.getBoundDataRow(row);
+					this.dataGridView1.EndEdit();
+					if (data!=null)
+						data.Delete();
+					else
+						this.dataGridView1.Rows.Remove(row);
 				}
 							
 			}

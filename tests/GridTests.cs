@@ -1,0 +1,208 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using XmlTable;
+using Xunit;
+
+public class GridTests
+{
+    static XmlElement Xml(string xml)
+    {
+        var doc = new XmlDocument();
+        doc.LoadXml(xml);
+        return doc.DocumentElement;
+    }
+
+    static T Shown<T>(T control, out Form host) where T : Control
+    {
+        host = new Form();
+        host.Controls.Add(control);
+        host.Show();
+        Application.DoEvents();
+        return control;
+    }
+
+    [Fact]
+    public void ColumnsAreBuiltFromAParameterForm()
+    {
+        var form = Xml("<form name='Pumps'><category><parameter name='Id' type='Text' desc='Ident'/>" +
+                       "<parameter name='Kind' type='Choice' desc='Kind'><choice>1 = Fast</choice><choice>2 = Slow</choice></parameter></category></form>");
+        var grid = Shown(new XmlDataGrid(), out var host);
+        using (host)
+        {
+            XmlElement schema = grid.createSchemaFromForm(form);
+            grid.createColumnsFromSchema(schema);
+            var columns = grid.dataGridView1.Columns;
+            Assert.Equal(new[] { "Ident", "Kind" }, columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+            var kind = Assert.IsType<DataGridViewComboBoxColumn>(columns["Kind"]);
+            Assert.Equal(new[] { "Fast", "Slow" }, (string[])kind.DataSource);
+            Assert.Equal(60, columns["Id"].Width);
+        }
+    }
+
+    const string Schema = "<form><table name='Bus'><column name='Name' caption='Bus name' type='Text' width='80' displayindex='1'/>" +
+                          "<column name='Volts' caption='kV' type='Real' width='50' displayindex='0' readonly='true'/></table></form>";
+
+    [Fact]
+    public void DataTableIsLoadedEditedAndARowDeleted()
+    {
+        var grid = Shown(new BaseDataGrid(), out var host);
+        using (host)
+        {
+            grid.createDataTable(Xml(Schema));
+            DataTable table = grid.getTable();
+            Assert.Equal("Bus", table.TableName);
+            Assert.Equal(typeof(double), table.Columns["Volts"].DataType);
+            table.Rows.Add("B1", 11.0);
+            table.Rows.Add("B2", 33.0);
+            grid.readSchema((XmlElement)Xml(Schema).FirstChild);
+            grid.loadTable(table);
+
+            var view = grid.dataGridView1;
+            Assert.Equal("Bus name", view.Columns["Name"].HeaderText);
+            Assert.Equal(80, view.Columns["Name"].Width);
+            Assert.True(view.Columns["Volts"].ReadOnly);
+
+            Action<string> command = text => grid.contextMenuStrip1.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+            view.CurrentCell = view.Rows[1].Cells["Name"];
+            command("Copy");
+            view.CurrentCell = view.Rows[0].Cells["Name"];
+            command("Paste");
+            Assert.Equal("B2", table.Rows[0]["Name"]);
+            command("Cut");
+            Assert.Equal(DBNull.Value, table.Rows[0]["Name"]);
+
+            command("Delete Row");
+            Assert.Equal(DataRowState.Deleted, table.Rows[0].RowState);
+            Assert.Equal(new object[] { "B2", null }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value));
+        }
+    }
+
+    [Fact]
+    public void TableIsReadFromDataAndItsXsd()
+    {
+        var source = new DataTable("Load");
+        source.Columns.Add("P", typeof(double));
+        source.Rows.Add(1.5);
+        var data = new StringWriter();
+        var xsd = new StringWriter();
+        source.WriteXml(data);
+        source.WriteXmlSchema(xsd);
+        var dataDoc = new XmlDocument();
+        dataDoc.LoadXml(data.ToString());
+        var xsdDoc = new XmlDocument();
+        xsdDoc.LoadXml(xsd.ToString());
+
+        var grid = Shown(new BaseDataGrid(), out var host);
+        using (host)
+        {
+            grid.loadTable(dataDoc, xsdDoc, "Load");
+            Assert.Equal(1.5, grid.getTable().Rows[0]["P"]);
+            Assert.Equal(1.5, grid.dataGridView1.Rows[0].Cells["P"].Value);
+        }
+    }
+
+    static DataSet Network()
+    {
+        var ds = new DataSet();
+        var bus = ds.Tables.Add("BUS");
+        bus.Columns.Add("_LINK_");
+        bus.Columns.Add("Name");
+        bus.Rows.Add("7", "North");
+        bus.Rows.Add("8", "South");
+        var line = ds.Tables.Add("LINE");
+        line.Columns.Add("Name");
+        line.Rows.Add("L1");
+        return ds;
+    }
+
+    [Fact]
+    public void DataSetTablesAreShownEditedAndDrawn()
+    {
+        var grid = Shown(new StationXmlDataGrid(), out var host);
+        using (host)
+        {
+            DataSet ds = Network();
+            grid.setDataSet(ds);
+            grid.populateComboBox(Xml("<schema><element name='LINE' caption='Lines'/><element name='BUS' caption='Buses'/><element name='NONE'/></schema>"));
+            grid.displayTable("BUS");
+            Application.DoEvents();
+
+            var view = grid.dataGridView1;
+            Assert.Equal("BUS", grid.TableName);
+            Assert.Equal(2, view.RowCount);
+            Assert.IsType<DataGridViewLinkColumn>(view.Columns[0]);
+            Assert.True(view.Columns[0].Frozen);
+            Assert.Equal("South", view.Rows[1].Cells["Name"].Value);
+
+            view.Rows[1].Cells["Name"].Value = "East";
+            Assert.Equal("East", ds.Tables["BUS"].Rows[1]["Name"]);
+
+            string drawn = null;
+            grid.drawBusEvent += (s, e) => drawn = e.BusNumber;
+            var args = new DataGridViewCellContextMenuStripNeededEventArgs(1, 0);
+            grid.cellContextMenuNeeded(view, args);
+            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Draw Bus").PerformClick();
+            Assert.Equal("7", drawn);
+
+            // The delete asks first; the answer comes from a timer, as the box is modal.
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                    box.DialogResult = DialogResult.Yes;
+            };
+            answer.Start();
+            view.CurrentCell = view.Rows[0].Cells["Name"];
+            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Delete Row").PerformClick();
+            answer.Dispose();
+            Assert.Equal(new object[] { "East" }, ds.Tables["BUS"].Rows.Cast<DataRow>().Select(r => r["Name"]));
+
+            grid.displayTable("LINE");
+            Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);
+            args = new DataGridViewCellContextMenuStripNeededEventArgs(0, 0);
+            grid.cellContextMenuNeeded(view, args);
+            Assert.Same(grid.contextMenuStrip1, args.ContextMenuStrip);
+        }
+    }
+
+    [Fact]
+    public void DataSetPanelReadsFiltersCopiesAndSaves()
+    {
+        var panel = Shown(new DataSetControl(), out var host);
+        string path = Path.GetTempFileName();
+        using (host)
+        {
+            panel.readXml(Xml("<Pumps><Pump><Name>P1</Name><Flow>10</Flow></Pump><Pump><Name>P2</Name><Flow>25</Flow></Pump></Pumps>"),
+                          Xml("<view><table name='Pump'><column name='Flow' caption='Flow rate' width='70'/></table></view>"));
+            DataGridView view = panel.getDataGridView();
+            Assert.Equal(2, view.Rows.Count);
+            Assert.Equal("Flow rate", view.Columns["Flow"].HeaderText);
+
+            panel.setDataViewRowFilter("Flow > 20");
+            Assert.Equal("P2", view.Rows.Cast<DataGridViewRow>().Single().Cells["Name"].Value);
+            Assert.Contains("P2", panel.CopyAll(null, EventArgs.Empty));
+
+            DataRow row = panel.createRow("Pump");
+            row["Name"] = "P3";
+            row["Flow"] = 30;
+            panel.insertRow("Pump", row);
+            panel.insertColumn("Pump", new DataColumn("Head"));
+            panel.removeColumn("Pump", "Flow");
+            panel.saveXml(path);
+            string saved = File.ReadAllText(path);
+            Assert.Contains("<Name>P3</Name>", saved);
+            Assert.DoesNotContain("<Flow>", saved);
+
+            panel.insertTable(new DataTable("Extra"));
+            panel.removeTable("Extra");
+            panel.removeRow("Pump", row);
+            Assert.Null(panel.getTable("Extra"));
+            Assert.Equal(2, panel.getTable("Pump").Rows.Count);
+        }
+        File.Delete(path);
+    }
+}
