@@ -380,7 +380,8 @@ namespace OutlookStyleGrid
                 }
 
                 message.GetAttribute("classid");
-                Icon icon = getMessageIcon(status);
+                // The image column shows an Image; Mono's grid cannot convert an Icon to one.
+                Image icon = getMessageIcon(status).ToBitmap();
                 string component = string.Empty;
                 string link = string.Empty;
                 string scope = string.Empty;
