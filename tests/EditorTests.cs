@@ -312,7 +312,7 @@ public class EditorTests
         }
     }
 
-    class CommandSource : ICommandSource
+    internal class CommandSource : ICommandSource
     {
         public readonly Dictionary<uint, CommandHandler> Handlers = new Dictionary<uint, CommandHandler>();
         public void AddCommandHandler(uint id, CommandHandler handler) => Handlers[id] = handler;

@@ -125,6 +125,10 @@ public class GridTests
         var grid = Shown(new StationXmlDataGrid(), out var host);
         using (host)
         {
+            var host_commands = new EditorTests.CommandSource();
+            grid.Initialize(host_commands);
+            Assert.Equal(new uint[] { 33045, 33046, 33047 }, host_commands.Handlers.Keys.OrderBy(k => k));
+
             DataSet ds = Network();
             grid.setDataSet(ds);
             grid.populateComboBox(Xml("<schema><element name='LINE' caption='Lines'/><element name='BUS' caption='Buses'/><element name='NONE'/></schema>"));

@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PropertyViewer;
+using Xunit;
+
+public class ViewerTests
+{
+    static IEnumerable<Control> All(Control parent) =>
+        parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+    static PropertyViewDialog Filled()
+    {
+        var dlg = new PropertyViewDialog();
+        dlg.Show();
+        dlg.AddLayer(1, "Mode == 2", true);
+        dlg.AddPort("In", "", "1", "Real", "3", false);
+        dlg.AddParameter("Kp", "Gain", "Real", "pu", "0", "10", "", "2.5", true);
+        dlg.AddComputation("Tc", "Kp*2", "Real", "5");
+        dlg.AddFailure(4, "divide by zero, line 12");
+        Application.DoEvents();
+        return dlg;
+    }
+
+    static ToolStripItem Item(PropertyViewDialog dlg, string name) =>
+        All(dlg).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).First(i => i.Name == name);
+
+    [Fact]
+    public void AddCallsFillTheirTabsAndTabsSwitchTheGrid()
+    {
+        using (var dlg = Filled())
+        {
+            var grids = All(dlg).OfType<DataGridView>().ToDictionary(g => (string)g.Tag);
+            Assert.Equal(new[] { "Computations", "Failures", "Layers", "Parameters", "Ports" }, grids.Keys.OrderBy(k => k));
+            Assert.All(grids.Values, g => Assert.Equal(1, g.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow)));
+            Assert.Equal("Gain", grids["Parameters"].Rows[0].Cells[1].Value);
+            Assert.Equal("divide by zero, line 12", grids["Failures"].Rows[0].Cells[1].Value);
+
+            Item(dlg, "tbPorts").PerformClick();
+            Assert.True(grids["Ports"].Visible);
+            Assert.False(grids["Parameters"].Visible);
+        }
+    }
+
+    [Fact]
+    public void SaveWritesTheHeaderAndTheRowsOfTheShownTab()
+    {
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+        using (var dlg = Filled())
+        {
+            NeedSaveInfoEventArgs info = null;
+            dlg.NeedSaveInfo += (s, e) => { info = e; e.Header = "Component: Pump\nSaved"; };
+            bool help = false;
+            dlg.Help += (s, e) => help = true;
+
+            // The file dialog is modal: a timer fills in its file name and presses Save.
+            var answer = new Timer { Interval = 50 };
+            answer.Tick += (s, e) =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (box == null)
+                    return;
+                answer.Stop();
+                All(box).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                All(box).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+            };
+            answer.Start();
+            Item(dlg, "btnSave").PerformClick();
+            answer.Dispose();
+
+            Assert.True(info.CSV);
+            Assert.Equal("Parameters", info.CurrentGrid);
+            string[] lines = File.ReadAllLines(path);
+            Assert.Equal(new[] { "Component: Pump", "Saved", "NAME,CAPTION,TYPE,UNIT,MINIMUM,MAXIMUM,DATA,VALUE,F,", "", "",
+                                 "Kp,Gain,Real,pu,0,10,,2.5,*," }, lines);
+
+            Item(dlg, "btnHelp").PerformClick();
+            Assert.True(help);
+        }
+        File.Delete(path);
+    }
+
+    [Fact]
+    public void CopyPutsTheSelectedRowsOnTheClipboard()
+    {
+        using (var dlg = Filled())
+        {
+            var grid = All(dlg).OfType<DataGridView>().Single(g => g.Visible);
+            grid.Rows[0].Selected = true;
+            grid.ContextMenuStrip.Items[0].PerformClick();
+            Assert.Contains("Gain", Clipboard.GetText());
+        }
+    }
+}
