@@ -125,9 +125,9 @@ public class GridTests
         var grid = Shown(new StationXmlDataGrid(), out var host);
         using (host)
         {
-            var host_commands = new EditorTests.CommandSource();
-            grid.Initialize(host_commands);
-            Assert.Equal(new uint[] { 33045, 33046, 33047 }, host_commands.Handlers.Keys.OrderBy(k => k));
+            var hostCommands = new EditorTests.CommandSource();
+            grid.Initialize(hostCommands);
+            Assert.Equal(new uint[] { 33045, 33046, 33047 }, hostCommands.Handlers.Keys.OrderBy(k => k));
 
             DataSet ds = Network();
             grid.setDataSet(ds);
