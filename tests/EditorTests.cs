@@ -361,9 +361,16 @@ public class EditorTests
     }
 
     [Fact]
-    public void ColourListEditorKeepsTheList()
+    public void PickersStartFromTheirValues()
     {
         using (var dlg = new ColourListEditor("Red; #ff00ff00"))
             Assert.Equal("Red; #ff00ff00", dlg.Value);
+        using (var folder = new PropertyDescriptors.FolderDialog())
+        {
+            folder.Folder = Path.GetTempPath();
+            Assert.Equal(Path.GetTempPath(), folder.Folder);
+            folder.Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Assert.Equal(Environment.CurrentDirectory, folder.Folder);
+        }
     }
 }
