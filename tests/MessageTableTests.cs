@@ -13,8 +13,10 @@ public class MessageTableTests
         "<message status='error' groupid='3'><Wire name='W1' link='12' scope='Sub'/><![CDATA[Open wire]]></message>" +
         "</messagelist></p>";
 
-    static MessageTableCtrl Shown(XmlDocument doc, out Form host)
+    static MessageTableCtrl Shown(out XmlDocument doc, out Form host)
     {
+        doc = new XmlDocument();
+        doc.LoadXml(Messages);
         host = new Form();
         var table = new MessageTableCtrl();
         host.Controls.Add(table);
@@ -33,9 +35,7 @@ public class MessageTableTests
     [Fact]
     public void MessagesBecomeRowsWithCountsAndTheirElements()
     {
-        var doc = new XmlDocument();
-        doc.LoadXml(Messages);
-        var table = Shown(doc, out var host);
+        var table = Shown(out var doc, out var host);
         using (host)
         {
             Assert.Equal(new[] { "Bad value", "Check units", "Started", "Open wire" }, Column(table, "Description"));
@@ -52,9 +52,7 @@ public class MessageTableTests
     [Fact]
     public void StatusButtonsFilterAndNewMessagesAreAppended()
     {
-        var doc = new XmlDocument();
-        doc.LoadXml(Messages);
-        var table = Shown(doc, out var host);
+        var table = Shown(out var doc, out var host);
         using (host)
         {
             Button(table, "Errors").PerformClick();
@@ -74,9 +72,7 @@ public class MessageTableTests
     [Fact]
     public void SortingGroupsRowsByKindAndGroupsCollapse()
     {
-        var doc = new XmlDocument();
-        doc.LoadXml(Messages);
-        var table = Shown(doc, out var host);
+        var table = Shown(out var doc, out var host);
         using (host)
         {
             MessageTableCtrl.setAllMessageTypeCollapsed(false);
