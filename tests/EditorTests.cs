@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using Microsoft.VisualC.MFC;
@@ -53,6 +54,23 @@ public class EditorTests
 
         public GridItem Row(string label) =>
             Control.propertyGrid.getGridItems().Cast<GridItem>().FirstOrDefault(g => g.Label == label);
+
+        /// <summary>Commits a row's value as Mono's grid commits a list pick or a typed text: through its grid entry.</summary>
+        public void Commit(string label, string text)
+        {
+            var entry = Row(label);
+            entry.GetType().GetMethod("SetValue", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null,
+                new[] { typeof(object), typeof(string).MakeByRefType() }, null).Invoke(entry, new object[] { text, null });
+        }
+
+        /// <summary>Opens the row's editor as the grid's "..." button does, while a timer answers its file dialog.</summary>
+        public void Browse(string label, string fileName)
+        {
+            var entry = Row(label);
+            using (Dialogs.Answer(fileName, "Open"))
+                entry.GetType().GetMethod("EditValue", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+                    .Invoke(entry, new object[] { Control.propertyGrid.getGridControl() });
+        }
 
         /// <summary>Resets the row to its default through the grid's context menu.</summary>
         public void Reset(string label)
@@ -165,6 +183,35 @@ public class EditorTests
             var stored = ed.Paramlist.SelectSingleNode(read.StartsWith("../") ? read.Substring(3) : $"param[@name='{name}']/{read}");
             Assert.EndsWith(expected, stored.InnerText);
         }
+    }
+
+    [Fact]
+    public void ListPicksAndFileDialogsReachTheData()
+    {
+        const string form = @"<form name='P'><category name='A'>
+  <parameter name='CH' type='Choice'><value>1</value><choice>1 = One</choice><choice>2 = Two</choice></parameter>
+  <parameter name='RC' type='RealComboEx' unit='m'><value>1</value><choice>1 = Short</choice><choice>2 = Long</choice></parameter>
+  <parameter name='FN' type='Filename'><value>a.txt</value></parameter>
+  <parameter name='MF' type='MultiFile'><value>a.txt</value></parameter>
+</category></form>";
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        File.WriteAllText(Path.Combine(dir, "b.txt"), "");
+        File.WriteAllText(Path.Combine(dir, "c.txt"), "");
+        using (var ed = new Editor(form))
+        {
+            ed.Commit("CH", "Two");
+            Assert.Equal("2", ed.Value("CH"));
+            ed.Commit("RC", "Long");
+            Assert.Equal("2", ed.Value("RC"));
+
+            ed.Browse("FN", Path.Combine(dir, "b.txt"));
+            Assert.Equal(Path.Combine(dir, "b.txt"), ed.Value("FN"));
+            ed.Browse("MF", $"\"{Path.Combine(dir, "b.txt")}\" \"{Path.Combine(dir, "c.txt")}\"");
+            Assert.Equal(new[] { "b.txt", "c.txt" }, ed.Paramlist.SelectNodes("param[@name='MF']/item").Cast<XmlNode>().Select(n => Path.GetFileName(n.InnerText)));
+            Application.DoEvents();
+            Assert.Equal(new[] { "CH", "RC", "FN", "MF" }, ed.Updates.Select(n => ((XmlElement)n).GetAttribute("name")));
+        }
+        Directory.Delete(dir, true);
     }
 
     [Fact]
@@ -349,7 +396,10 @@ public class EditorTests
             ed.Reset("On");
             var grid = ed.Control.propertyGrid;
             ed.Row("Count").Select();
+            grid.findGridViewEditControl().Focus();
+            grid.findGridViewEditControl().Text = "9";
             Assert.True(grid.processTabKey());
+            Assert.Equal("9", ed.Value("N"));
             Assert.Equal("Mode", grid.SelectedGridItem.Label);
             Assert.True(grid.processTabKey());
             Assert.Equal("On", grid.SelectedGridItem.Label);

@@ -5,12 +5,10 @@ using System.Linq;
 using System.Windows.Forms;
 using PropertyViewer;
 using Xunit;
+using static Dialogs;
 
 public class ViewerTests
 {
-    static IEnumerable<Control> All(Control parent) =>
-        parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-
     static PropertyViewDialog Filled()
     {
         var dlg = new PropertyViewDialog();
@@ -55,20 +53,8 @@ public class ViewerTests
             bool help = false;
             dlg.Help += (s, e) => help = true;
 
-            // The file dialog is modal: a timer fills in its file name and presses Save.
-            var answer = new Timer { Interval = 50 };
-            answer.Tick += (s, e) =>
-            {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (box == null)
-                    return;
-                answer.Stop();
-                All(box).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
-                All(box).OfType<Button>().First(b => b.Text == "Save").PerformClick();
-            };
-            answer.Start();
-            Item(dlg, "btnSave").PerformClick();
-            answer.Dispose();
+            using (Dialogs.Answer(path, "Save"))
+                Item(dlg, "btnSave").PerformClick();
 
             Assert.True(info.CSV);
             Assert.Equal("Parameters", info.CurrentGrid);

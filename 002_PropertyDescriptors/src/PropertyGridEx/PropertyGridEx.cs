@@ -80,6 +80,10 @@ namespace PropertyGridEx
         /// </summary>
         public bool processTabKey()
         {
+            // Commits the text typed into the row editor, as Enter does, before the selection
+            // moves; Mono's grid drops it otherwise.
+            if (findGridViewEditControl()?.Focused == true)
+                typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(getGridControl(), new object[] { Keys.Enter });
             GridItemCollection items = getGridItems();
             GridItem nextItem = SelectedGridItem;
             int i = 0;

@@ -101,6 +101,10 @@ namespace PropertyDescriptors.XmlDialog {
             PropertyValue = oSelected != null ? oSelected.Value : string.Empty;
         }
 
+        public override Type PropertyType {
+            get { return typeof(Choice); }
+        }
+
         public override TypeConverter Converter {
             get {
                 if (oChoices == null) {

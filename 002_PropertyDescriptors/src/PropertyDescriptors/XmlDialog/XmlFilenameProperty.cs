@@ -80,6 +80,18 @@ namespace PropertyDescriptors.XmlDialog
                 sFilename = filename;
             }
 
+            /// <summary>Opens the dialog itself, as Mono's FileNameEditor.EditValue is not implemented</summary>
+            public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+            {
+                using (var dialog = new OpenFileDialog())
+                {
+                    InitializeDialog(dialog);
+                    if (dialog.ShowDialog() == DialogResult.OK)
+                        return dialog.FileName;
+                }
+                return value;
+            }
+
             protected override void InitializeDialog(OpenFileDialog dialog)
             {
                 dialog.RestoreDirectory = true;

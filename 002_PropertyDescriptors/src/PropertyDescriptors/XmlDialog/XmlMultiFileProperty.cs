@@ -118,8 +118,10 @@ namespace PropertyDescriptors.XmlDialog
                         ofd.InitialDirectory = sStartFolder;
                         // On cancel the base editor returns the incoming value unchanged, so the
                         // property is not rewritten.
+                        // The names are returned as the quoted, comma-separated text that
+                        // GetValue gives, since a string[] cannot be handed to a String property.
                         if (ofd.ShowDialog() == DialogResult.OK)
-                            return ofd.FileNames;
+                            return string.Join(",", ofd.FileNames.Select(f => "\"" + f + "\""));
                     }
                 }
                 return base.EditValue(context, provider, value);
@@ -159,8 +161,7 @@ namespace PropertyDescriptors.XmlDialog
         {
             try
             {
-                // The string-array result of the dialog matches here and is stored without
-                // validation.
+                // A string array is stored without validation.
                 if (value is IEnumerable<string>) // file dialog gives multiple strings
                 {
                     var strings = value as IEnumerable<string>;

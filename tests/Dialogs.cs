@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+static class Dialogs
+{
+    public static IEnumerable<Control> All(Control parent) =>
+        parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+    /// <summary>
+    /// Mono's file dialogs are modal forms: a timer fills in the file name of the next one that
+    /// opens and presses its button. Dispose the result once the dialog has been used.
+    /// </summary>
+    public static IDisposable Answer(string fileName, string button)
+    {
+        var answer = new Timer { Interval = 50 };
+        answer.Tick += (s, e) =>
+        {
+            Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+            if (box == null)
+                return;
+            answer.Stop();
+            All(box).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = fileName;
+            All(box).OfType<Button>().First(b => b.Text == button).PerformClick();
+        };
+        answer.Start();
+        return answer;
+    }
+}
