@@ -5,8 +5,10 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization.Json;
 using System.Windows.Forms;
 using System.Xml;
+using System.Xml.Linq;
 using Microsoft.VisualC.MFC;
 using XmlProperty;
 using Xunit;
@@ -72,11 +74,18 @@ public class EditorTests
                     .Invoke(entry, new object[] { Control.propertyGrid.getGridControl() });
         }
 
+        /// <summary>The menu that a right-click on the grid's rows opens.</summary>
+        public ContextMenuStrip Menu => Control.propertyGrid.getGridControl().ContextMenuStrip;
+
+        /// <summary>The editor's button, as it stands in the grid's tool strip.</summary>
+        public ToolStripItem Button(string name) =>
+            Control.propertyGrid.ToolStrip.Items.Cast<ToolStripItem>().Single(i => i.Name == name && i.Available);
+
         /// <summary>Resets the row to its default through the grid's context menu.</summary>
         public void Reset(string label)
         {
             Row(label).Select();
-            Control.propertyGrid.ContextMenuStrip.Items[0].PerformClick();
+            Menu.Items[0].PerformClick();
             Application.DoEvents();
         }
 
@@ -284,33 +293,35 @@ public class EditorTests
         using (var ed = new Editor())
         {
             ed.Control.addProperties(row);
-            var page = ed.Control.Categories.Last();
-            Assert.Equal("Bus Table ", page.Name);
-            var columns = page.Props.GetProperties().Cast<PropertyDescriptor>().ToDictionary(p => p.DisplayName);
-            columns["Volts"].SetValue(row, 33.0);
+            Assert.Equal("Bus Table ", ed.Control.Categories.Last().Name);
+            ed.Control.setCategory(ed.Control.Categories.Count() - 1);
+            var rows = ed.Control.propertyGrid.getGridItems().Cast<GridItem>().Where(g => g.PropertyDescriptor != null);
+            Assert.Equal(new[] { "Name = B1", "Volts = 11" }, rows.Select(g => g.Label + " = " + g.Value));
+            ed.Commit("Volts", "33");
             Assert.Equal(33.0, row["Volts"]);
-            Assert.Equal("B1", columns["Name"].GetValue(row));
+            Assert.Equal("B1", row["Name"]);
         }
     }
 
     [Fact]
     public void CsvExportImportRoundTrip()
     {
-        string path = Path.GetTempFileName();
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
         try
         {
             using (var ed = new Editor())
             {
                 ed.Control.enableImportExport(true);
-                Assert.True(ed.Control.exportButton.Enabled);
                 ed.Prop("L").SetValue(null, "4 [m]");
-                PropertySerializer.Serialize(ed.Control.Categories, 12, path);
+                using (Dialogs.Answer(path, "Save"))
+                    ed.Button("exportButton").PerformClick();
                 Assert.Contains("1:2;3:4;", File.ReadAllText(path));
 
                 ed.Prop("L").SetValue(null, "9 [m]");
                 ed.Prop("N").SetValue(null, "8");
                 ((XmlElement)ed.Paramlist.SelectSingleNode("param[@name='TB']/row")).InnerText = "0, 0";
-                PropertySerializer.Deserialize(ed.Control.Categories, 12, path);
+                using (Dialogs.Answer(path, "Open"))
+                    ed.Button("importButton").PerformClick();
                 Assert.Equal("4 [m]", ed.Value("L"));
                 Assert.Equal("3", ed.Value("N"));
                 Assert.Equal("1,2", ed.Paramlist.SelectSingleNode("param[@name='TB']/row").InnerText);
@@ -335,6 +346,10 @@ public class EditorTests
             Assert.Contains("\"Mode\":1", json);
             Assert.Contains("{\"value\":\"3\",\"desc\":\"Never\",\"cond\":\"false\",\"enabled\":false}", json);
             Assert.Contains("&Extra=a%20b&", source.GetQueryString());
+
+            ed.Prop("Extra").SetValue(null, "line 1\n\"line\" 2");
+            var reader = JsonReaderWriterFactory.CreateJsonReader(System.Text.Encoding.UTF8.GetBytes(source.GetData().ToString()), XmlDictionaryReaderQuotas.Max);
+            Assert.Equal("line 1\n\"line\" 2", XDocument.Load(reader).Root.Element("values").Element("Extra").Value);
         }
     }
 
@@ -349,13 +364,13 @@ public class EditorTests
             ed.Control.XmlMenuClicked += (s, e) => args = e;
             ed.Control.SetMenu(doc.DocumentElement);
             ed.Row("Count").Select();
-            ed.Control.propertyGrid.ContextMenuStrip.Items[0].PerformClick();
+            ed.Menu.Items[0].PerformClick();
             Assert.Equal("copy", args.Menu.GetAttribute("name"));
             Assert.Equal("N", args.Parameter.GetAttribute("name"));
             Assert.Equal("3", ((XmlElement)args.Property).GetAttribute("value"));
 
             ed.Control.SetMenu(null);
-            Assert.Equal("Reset to Default", ed.Control.propertyGrid.ContextMenuStrip.Items[0].Text);
+            Assert.Equal("Reset to Default", ed.Menu.Items[0].Text);
         }
     }
 

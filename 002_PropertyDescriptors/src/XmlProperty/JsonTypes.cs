@@ -71,7 +71,8 @@ namespace XmlProperty
             // would be doubled.
             input = input.Replace("\\", "\\\\");
             input = input.Replace("\"", "\\\"");
-            return input;
+            // Control characters, such as the line breaks of a multi-line value, are escaped too.
+            return System.Text.RegularExpressions.Regex.Replace(input, "[\\x00-\\x1f]", m => string.Format("\\u{0:x4}", (int)m.Value[0]));
         }
 
         #endregion

@@ -89,7 +89,22 @@ namespace XmlProperty
 			// Hides every tool strip item that precedes categorizeButton, leaving only the buttons
 			// from categorizeButton onward. If categorizeButton is not in the strip, IndexOf gives
 			// -1 and nothing is hidden.
-			int index = this.propertyGrid.ToolStrip.Items.IndexOf(this.categorizeButton);
+			ToolStripItemCollection items = this.propertyGrid.ToolStrip.Items;
+			int index = items.IndexOf(this.categorizeButton);
+			// Mono's grid rebuilds its tool strip whenever the selected object changes, dropping
+			// these buttons; they are put back, in their order, and the grid's own hidden again.
+			// Mono places the strip by its Dock alone, so it is docked at the top there.
+			ToolStripItem[] buttons = items.Cast<ToolStripItem>().SkipWhile(item => item != this.categorizeButton).ToArray();
+			this.propertyGrid.SelectedObjectsChanged += (sender, args) =>
+			{
+				if (buttons.Length > 0 && !this.propertyGrid.ToolStrip.Items.Contains(this.categorizeButton))
+				{
+					this.propertyGrid.ToolStrip.Dock = DockStyle.Top;
+					foreach (ToolStripItem item in this.propertyGrid.ToolStrip.Items)
+						item.Visible = false;
+					this.propertyGrid.ToolStrip.Items.AddRange(buttons);
+				}
+			};
 			while (--index >= 0)
 				this.propertyGrid.ToolStrip.Items[index].Visible = false;
 
@@ -98,6 +113,8 @@ namespace XmlProperty
 			{
 				grid.MouseMove += new MouseEventHandler(this.grid_MouseMove);
 				grid.MouseClick += new MouseEventHandler(this.grid_MouseClick);
+				// Mono's grid view opens its own menu unless it has the grid's.
+				this.propertyGrid.ContextMenuStripChanged += (sender, args) => grid.ContextMenuStrip = this.propertyGrid.ContextMenuStrip;
 
 				this.cToolTip = new ToolTip();
 				this.cToolTip.AutoPopDelay = 4000;

@@ -10,7 +10,7 @@ namespace PropertyDescriptors.XmlDialog
 	public class XmlDataRowProperty : PropertyDescriptor
 	{
 		public XmlDataRowProperty(DataRow datarow, DataColumn col)
-			: base("Untitled", new Attribute[0])
+			: base(col.ColumnName, new Attribute[0])
 		{
 			this.cDataRow = datarow;
 			this.cColumn = col;
