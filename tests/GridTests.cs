@@ -1,8 +1,12 @@
 using System;
 using System.Data;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using System.Xml;
 using XmlTable;
 using Xunit;
@@ -25,12 +29,18 @@ public class GridTests
         return control;
     }
 
+    class ChangeReportingGrid : XmlDataGrid
+    {
+        public int Changes;
+        protected override void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e) => Changes++;
+    }
+
     [Fact]
     public void ColumnsAreBuiltFromAParameterForm()
     {
         var form = Xml("<form name='Pumps'><category><parameter name='Id' type='Text' desc='Ident'/>" +
                        "<parameter name='Kind' type='Choice' desc='Kind'><choice>1 = Fast</choice><choice>2 = Slow</choice></parameter></category></form>");
-        var grid = Shown(new XmlDataGrid(), out var host);
+        var grid = Shown(new ChangeReportingGrid(), out var host);
         using (host)
         {
             XmlElement schema = grid.createSchemaFromForm(form);
@@ -39,12 +49,33 @@ public class GridTests
             Assert.Equal(new[] { "Ident", "Kind" }, columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
             var kind = Assert.IsType<DataGridViewComboBoxColumn>(columns["Kind"]);
             Assert.Equal(new[] { "Fast", "Slow" }, (string[])kind.DataSource);
+            Assert.Equal(DataGridViewComboBoxDisplayStyle.Nothing, kind.DisplayStyle);
             Assert.Equal(60, columns["Id"].Width);
+            Assert.True(grid.dataGridView1.RowHeaderNumbering);
+
+            // A value typed and left by the pointer reaches the table and the subclass's hook.
+            var table = new DataTable();
+            table.Columns.Add("Id");
+            table.Columns.Add("Kind");
+            table.Rows.Add("P1", "Fast");
+            grid.dataGridView1.DataSource = table;
+            grid.dataGridView1.CurrentCell = grid.dataGridView1.Rows[0].Cells["Id"];
+            grid.dataGridView1.BeginEdit(true);
+            grid.dataGridView1.EditingControl.Text = "P9";
+            Raise(grid.dataGridView1, "OnMouseLeave", EventArgs.Empty);
+            Assert.Equal("P9", table.Rows[0]["Id"]);
+            Assert.Equal(1, grid.Changes);
         }
     }
 
+    /// <summary>Calls a control's protected On... method, as its window does on a mouse or key event.</summary>
+    static object Raise(Control control, string method, params object[] args) =>
+        control.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(control, args);
+
     const string Schema = "<form><table name='Bus'><column name='Name' caption='Bus name' type='Text' width='80' displayindex='1'/>" +
-                          "<column name='Volts' caption='kV' type='Real' width='50' displayindex='0' readonly='true'/></table></form>";
+                          "<column name='Volts' caption='kV' type='Real' width='50' displayindex='0' readonly='true'/>" +
+                          "<column name='Note' type='Text' visible='false' autosizemode='fill'/></table></form>";
 
     [Fact]
     public void DataTableIsLoadedEditedAndARowDeleted()
@@ -58,6 +89,7 @@ public class GridTests
             Assert.Equal(typeof(double), table.Columns["Volts"].DataType);
             table.Rows.Add("B1", 11.0);
             table.Rows.Add("B2", 33.0);
+            table.Rows.Add("B3", 132.0);
             grid.readSchema((XmlElement)Xml(Schema).FirstChild);
             grid.loadTable(table);
 
@@ -65,6 +97,8 @@ public class GridTests
             Assert.Equal("Bus name", view.Columns["Name"].HeaderText);
             Assert.Equal(80, view.Columns["Name"].Width);
             Assert.True(view.Columns["Volts"].ReadOnly);
+            Assert.False(view.Columns["Note"].Visible);
+            Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, view.Columns["Note"].AutoSizeMode);
 
             Action<string> command = text => grid.contextMenuStrip1.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
             view.CurrentCell = view.Rows[1].Cells["Name"];
@@ -77,7 +111,18 @@ public class GridTests
 
             command("Delete Row");
             Assert.Equal(DataRowState.Deleted, table.Rows[0].RowState);
-            Assert.Equal(new object[] { "B2", null }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value));
+            view.CurrentCell = view.Rows[1].Cells["Name"];
+            Assert.Equal(new object[] { "B2", "B3", null }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value));
+
+            // After the delete, grid row 1 is table row 2.
+            Clipboard.SetText("Gamma");
+            command("Paste");
+            Assert.Equal("Gamma", table.Rows[2]["Name"]);
+
+            // Ctrl+X acts on key-down only: its key-up cuts nothing.
+            var keyUp = Message.Create(IntPtr.Zero, 0x101, (IntPtr)(int)(Keys.X | Keys.Control), IntPtr.Zero);
+            Raise(grid, "ProcessKeyPreview", keyUp);
+            Assert.Equal("Gamma", table.Rows[2]["Name"]);
         }
     }
 
@@ -102,6 +147,10 @@ public class GridTests
             grid.loadTable(dataDoc, xsdDoc, "Load");
             Assert.Equal(1.5, grid.getTable().Rows[0]["P"]);
             Assert.Equal(1.5, grid.dataGridView1.Rows[0].Cells["P"].Value);
+
+            grid.loadTable(null, xsdDoc, "Load");
+            Assert.Empty(grid.getTable().Rows);
+            Assert.Equal(typeof(double), grid.getTable().Columns["P"].DataType);
         }
     }
 
@@ -113,6 +162,7 @@ public class GridTests
         bus.Columns.Add("Name");
         bus.Rows.Add("7", "North");
         bus.Rows.Add("8", "South");
+        bus.Rows.Add("9", "West");
         var line = ds.Tables.Add("LINE");
         line.Columns.Add("Name");
         line.Rows.Add("L1");
@@ -137,13 +187,34 @@ public class GridTests
 
             var view = grid.dataGridView1;
             Assert.Equal("BUS", grid.TableName);
-            Assert.Equal(2, view.RowCount);
+            Assert.Equal(3, view.RowCount);
             Assert.IsType<DataGridViewLinkColumn>(view.Columns[0]);
             Assert.True(view.Columns[0].Frozen);
             Assert.Equal("South", view.Rows[1].Cells["Name"].Value);
 
             view.Rows[1].Cells["Name"].Value = "East";
             Assert.Equal("East", ds.Tables["BUS"].Rows[1]["Name"]);
+            Assert.Equal("old value = South", view.Rows[1].Cells["Name"].ToolTipText);
+
+            // A left-button drag of a selected row starts dragging it out. Mono's drag loop is
+            // modal and takes no timer ticks: a thread posts Escape into it, which cancels it.
+            bool dragged = false;
+            grid.QueryContinueDrag += (s, e) => dragged = e.EscapePressed;
+            view.EnableDragDrop = true;
+            view.Rows[1].Selected = true;
+            Rectangle cell = view.GetCellDisplayRectangle(1, 1, false);
+            new Thread(() =>
+            {
+                Thread.Sleep(300);
+                view.BeginInvoke((Action)(() =>
+                {
+                    var xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI");
+                    var post = xplat.GetMethods(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).First(m => m.Name == "PostMessage" && m.GetParameters().Length == 4);
+                    post.Invoke(null, new object[] { view.Handle, Enum.ToObject(post.GetParameters()[1].ParameterType, 0x100), (IntPtr)Keys.Escape, IntPtr.Zero });
+                }));
+            }) { IsBackground = true }.Start();
+            Raise(view, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, cell.X + 5, cell.Y + 5, 0));
+            Assert.True(dragged);
 
             string drawn = null;
             grid.drawBusEvent += (s, e) => drawn = e.BusNumber;
@@ -163,13 +234,26 @@ public class GridTests
             view.CurrentCell = view.Rows[0].Cells["Name"];
             args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Delete Row").PerformClick();
             answer.Dispose();
-            Assert.Equal(new object[] { "East" }, ds.Tables["BUS"].Rows.Cast<DataRow>().Select(r => r["Name"]));
+            view.CurrentCell = view.Rows[1].Cells["Name"];
+            Assert.Equal(new object[] { "East", "West" }, ds.Tables["BUS"].Rows.Cast<DataRow>().Select(r => r["Name"]));
+
+            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Clear").PerformClick();
+            Assert.Equal(DBNull.Value, ds.Tables["BUS"].Rows[1]["Name"]);
 
             grid.displayTable("LINE");
             Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);
             args = new DataGridViewCellContextMenuStripNeededEventArgs(0, 0);
             grid.cellContextMenuNeeded(view, args);
             Assert.Same(grid.contextMenuStrip1, args.ContextMenuStrip);
+
+            // Mono cannot page in the rows past 1,280: the load fails there, and the grid still
+            // follows the user's next pick of a table.
+            for (int i = 0; i < 1300; i++)
+                ds.Tables["BUS"].Rows.Add(i.ToString(), "Bus " + i);
+            grid.displayTable("BUS");
+            var tables = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()).Single();
+            tables.SelectedIndex = 0;
+            Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);
         }
     }
 
@@ -196,6 +280,8 @@ public class GridTests
             panel.insertRow("Pump", row);
             panel.insertColumn("Pump", new DataColumn("Head"));
             panel.removeColumn("Pump", "Flow");
+            Application.DoEvents();
+            Assert.Equal(new[] { "Head", "Name" }, view.Columns.Cast<DataGridViewColumn>().Select(c => c.Name).OrderBy(n => n));
             panel.saveXml(path);
             string saved = File.ReadAllText(path);
             Assert.Contains("<Name>P3</Name>", saved);
@@ -206,6 +292,11 @@ public class GridTests
             panel.removeRow("Pump", row);
             Assert.Null(panel.getTable("Extra"));
             Assert.Equal(2, panel.getTable("Pump").Rows.Count);
+
+            panel.setDataViewRowFilter("");
+            panel.importData("<Lines><Line><Id>L1</Id></Line></Lines>", true);
+            Application.DoEvents();
+            Assert.Equal("L1", view.Rows.Cast<DataGridViewRow>().Single().Cells["Id"].Value);
         }
         File.Delete(path);
     }

@@ -94,14 +94,19 @@ namespace XmlTable
 			}
 		}
 
+		/// <summary>
+		/// Takes the table element's own settings: "rownumbers" numbers the row headers. The
+		/// columns are left to the caller.
+		/// </summary>
 		public void parseTableXml(XmlElement table)
 		{
-			this.parseXml(table);
+			if (table.HasAttribute("rownumbers"))
+				this.RowHeaderNumbering = table.GetAttribute("rownumbers").Equals("true", StringComparison.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
 		/// Builds or updates one grid column per schema column, found by name: its caption, width,
-		/// display index and read-only state; Choice, Boolean and DropList columns become combo
+		/// display index, visibility, auto-size mode and read-only state; Choice, Boolean and DropList columns become combo
 		/// columns listing the choice names, hyperlink columns become link columns.
 		/// </summary>
 		public void parseXml(XmlElement table)
@@ -148,6 +153,10 @@ namespace XmlTable
 				if (int.TryParse(xml_col.GetAttribute("width"), out int width) && width > 0)
 					column.Width = width;
 				column.ReadOnly = xml_col.GetAttribute("readonly").Equals("true", StringComparison.OrdinalIgnoreCase);
+				if (xml_col.HasAttribute("visible"))
+					column.Visible = !xml_col.GetAttribute("visible").Equals("false", StringComparison.OrdinalIgnoreCase);
+				if (Enum.TryParse(xml_col.GetAttribute("autosizemode"), true, out DataGridViewAutoSizeColumnMode mode))
+					column.AutoSizeMode = mode;
 			}
 
 			// Display indexes are set once every column is in place, so each one is in range.
@@ -217,10 +226,25 @@ namespace XmlTable
 			this.Columns.Insert(index, new_column);
 		}
 
+		private MouseEventHandler dragMoveHandlers;
+
+		/// <summary>
+		/// The MouseMove handlers also run for the left-button moves that do not extend the
+		/// selection, so an owner can start dragging a row.
+		/// </summary>
+		public new event MouseEventHandler MouseMove
+		{
+			add { base.MouseMove += value; this.dragMoveHandlers += value; }
+			remove { base.MouseMove -= value; this.dragMoveHandlers -= value; }
+		}
+
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			if (this.bSuppressDragSelection && e.Button == MouseButtons.Left)
+			{
+				this.dragMoveHandlers?.Invoke(this, e);
 				return;
+			}
 			base.OnMouseMove(e);
 		}
 

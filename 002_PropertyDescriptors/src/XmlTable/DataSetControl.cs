@@ -93,6 +93,7 @@ namespace XmlTable
           if (table != null)
           {
             this.binding1.DataSource = table;
+            this.rebind();
             // Uses the settings stored by createDataTable; readXml does not set them.
             this.dataGridView1.parseXml(this.xmlTableProperties);
           }
@@ -102,6 +103,19 @@ namespace XmlTable
       {
         Trace.WriteLine(e.ToString());
       }
+    }
+    /// <summary>
+    /// Binds the grid to binding1 afresh, so it shows the table's current columns, and drops the
+    /// columns the table no longer has: Mono's grid does not follow a bound table's schema changes.
+    /// </summary>
+    private void rebind()
+    {
+      DataTable table = this.binding1.DataSource as DataTable;
+      for (int i = this.dataGridView1.Columns.Count - 1; i >= 0; i--)
+        if (table == null || !table.Columns.Contains(this.dataGridView1.Columns[i].DataPropertyName))
+          this.dataGridView1.Columns.RemoveAt(i);
+      this.dataGridView1.DataSource = null;
+      this.dataGridView1.DataSource = binding1;
     }
     /// <summary>
     /// Gets the datagridview
@@ -454,6 +468,7 @@ namespace XmlTable
       try
       {
         this.oDataSet.Tables[table_name].Columns.Add(column);
+        this.rebind();
       }
       catch (Exception e)
       {
@@ -471,6 +486,7 @@ namespace XmlTable
       {
         // An unknown table or column name throws, and the exception is only traced.
         this.oDataSet.Tables[table_name].Columns.Remove(column_name);
+        this.rebind();
       }
       catch (Exception e)
       {

@@ -387,11 +387,12 @@ namespace XmlTable
         }
 
         /// <summary>
-        /// Tables not listed in aNames are silently ignored. Errors are only traced, so a failure
-        /// can leave bQuiet true and layout suspended.
+        /// Tables not listed in aNames are silently ignored. Errors are only traced; bQuiet and the
+        /// layout are restored whatever happens.
         /// </summary>
         public override void loadTable(DataTable table)
         {
+            bool suspended = false;
             try
             { 
               sTableName = table.TableName;
@@ -403,6 +404,7 @@ namespace XmlTable
                   comboBox.SelectedIndex = i;
 
                   SuspendLayout();
+                  suspended = true;
 
                   // Commits the pending edit and accepts changes on the old table before
                   // detaching, so its Maroon highlights are not carried over.
@@ -463,13 +465,17 @@ namespace XmlTable
                     }
                   }
 
-                  ResumeLayout();
-                  bQuiet = false;
               }
             }
            catch (Exception ex)
            {
               System.Diagnostics.Trace.WriteLine(ex.Message);
+           }
+           finally
+           {
+              if (suspended)
+                  ResumeLayout();
+              bQuiet = false;
            }
         }
 
@@ -506,9 +512,9 @@ namespace XmlTable
         }
 
         /// <summary>
-        /// Marks a changed cell Maroon and stores its shown value in the tooltip. This assumes grid
-        /// row index equals DataTable row index, which holds only while the grid has no sorting or
-        /// filtering of its own.
+        /// Marks a changed cell Maroon and shows its value from before the change in the tooltip.
+        /// This assumes grid row index equals DataTable row index, which holds only while the grid
+        /// has no sorting or filtering of its own.
         /// </summary>
         protected void table_CellChanged(object sender, DataColumnChangeEventArgs e)
         {
@@ -522,7 +528,8 @@ namespace XmlTable
                 {
                     DataGridViewCell xmlCell = dataGridView1.Rows[_nRow].Cells[_nCol];
                     xmlCell.Style.ForeColor = Color.Maroon;
-                    xmlCell.ToolTipText = String.Format("old value = {0}", xmlCell.Value.ToString());
+                    // The row's current version still holds the value from before the change.
+                    xmlCell.ToolTipText = String.Format("old value = {0}", e.Row[e.Column, DataRowVersion.Current]);
                 }
             }
         }
@@ -537,7 +544,8 @@ namespace XmlTable
         {
             DataGridViewRow selRow = dataGridView1.CurrentRow;
             DataRow xRow = getCurrentRow();
-            // The edit is ended on its own row first; Mono's grid would write it into the next one.
+            // The edit is ended on its own row first, and the current cell released before the
+            // delete; Mono's grid would write either into the next row.
             dataGridView1.EndEdit();
 
             if ((selRow != null) && !selRow.ReadOnly)
@@ -546,6 +554,7 @@ namespace XmlTable
                                                        "PSCAD", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
                 if (result == DialogResult.Yes)
                 {
+                    dataGridView1.CurrentCell = null;
                     xRow.Delete();
                     cDataTable.AcceptChanges();
                     dataGridView1.Rows.Remove(selRow);
@@ -585,8 +594,9 @@ namespace XmlTable
                     DataGridView.HitTestInfo info = dataGridView1.HitTest(e.X, e.Y);
                     if (info.RowIndex >= 0)
                     {
-                        DataRowView view = (DataRowView)dataGridView1.Rows[info.RowIndex].DataBoundItem;
-                        if (view != null && !isInstantiated(view.Row))
+                        // In virtual mode a grid row's index is its row in the table.
+                        DataRow row = getDataRow(info.RowIndex);
+                        if (row != null && !isInstantiated(row))
                         {
                             DataObject dataObj = new DataObject(DataFormats.Text, info.RowIndex.ToString());
                             DoDragDrop(dataObj, DragDropEffects.Copy | DragDropEffects.Move);
@@ -769,7 +779,7 @@ namespace XmlTable
 
         /// <summary>
         /// Chooses the action by the menu item's Text, so renaming a menu item in the designer
-        /// breaks it; "Clear" has no case and does nothing.
+        /// breaks it.
         /// </summary>
         private void onContextMenu2Command(object sender, EventArgs e)
         {
@@ -787,6 +797,9 @@ namespace XmlTable
                     break;
                   case "Paste":
                     PerformPaste(0);
+                    break;
+                  case "Clear":
+                    onClear();
                     break;
                   case "Draw Bus":
                     if (this.sTableName == "BUS")

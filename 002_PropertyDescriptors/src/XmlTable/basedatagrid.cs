@@ -174,7 +174,8 @@ namespace XmlTable {
 
         protected override bool ProcessKeyPreview(ref Message m)
         {
-	        if (this.dataGridView1.CurrentCell != null)
+	        // Only key-down acts, so a shortcut does not run again on key-up (WM_KEYDOWN).
+	        if (this.dataGridView1.CurrentCell != null && m.Msg == 0x100)
 		    {
                 // WParam carries the key code. OR-ing in the live modifier state lets KeyEventArgs
                 // report Control. Ctrl+C/X/V are consumed only while a current cell exists;
@@ -210,12 +211,12 @@ namespace XmlTable {
 
 		private void setCellValue(int row_index, int col_index, object value)
 		{
-			// Rows the table holds are written through the DataTable. Any other row index, such as
-			// the new-row line, is written straight into the grid cell.
-			if (cDataTable!=null
-			&& this.cDataTable.Rows.Count > row_index)
+			// A row bound to a DataRow is written through it, whatever the grid's order. Any other
+			// row, such as the new-row line, is written straight into the grid cell.
+			DataRow row = this.getBoundDataRow(this.dataGridView1.Rows[row_index]);
+			if (row!=null)
 			{
-				this.cDataTable.Rows[row_index][col_index] = value;
+				row[col_index] = value;
 			}
 			else
 			{
@@ -281,9 +282,11 @@ namespace XmlTable {
 				if (row!=null && row.ReadOnly==false)
 				{
 					// A bound row is deleted from its table and the view then drops it: Mono's
-					// grid removes only its own row, and writes a pending edit into the next one.
+					// grid removes only its own row, and writes a pending edit, or the current
+					// cell's value when leaving it, into the next one.
 					DataRow data = this.getBoundDataRow(row);
 					this.dataGridView1.EndEdit();
+					this.dataGridView1.CurrentCell = null;
 					if (data!=null)
 						data.Delete();
 					else
@@ -489,7 +492,7 @@ namespace XmlTable {
 				schemaReader.XmlResolver = null;
 				this.cDataTable.ReadXmlSchema(schemaReader);
 
-				if (schema!=null)
+				if (doc!=null)
 				{
 					XmlTextReader dataReader = new XmlTextReader(new System.IO.StringReader(doc.OuterXml));
 					dataReader.XmlResolver = null;
@@ -652,6 +655,7 @@ namespace XmlTable {
             dataGridView1.CellContextMenuStripNeeded += new DataGridViewCellContextMenuStripNeededEventHandler(this.cellContextMenuNeeded);
             dataGridView1.CellMouseDown += new DataGridViewCellMouseEventHandler(this.OnCellMouseDown);
             dataGridView1.DataError += new DataGridViewDataErrorEventHandler(this.dataGridView1_DataError);
+            dataGridView1.CellParsing += new DataGridViewCellParsingEventHandler(this.dataGridView1_CellParsing);
             dataGridView1.SizeChanged += new EventHandler(this.OnResize);
             // 
             // XmlDataGrid
