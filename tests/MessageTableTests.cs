@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using OutlookStyleGrid;
@@ -32,6 +34,15 @@ public class MessageTableTests
     static ToolStripButton Button(MessageTableCtrl table, string suffix) =>
         table.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Single(b => b.Text.EndsWith(suffix));
 
+    /// <summary>Calls a protected On... method, as the window does on a mouse event.</summary>
+    static void Raise(object target, string method, EventArgs args) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
+
+    /// <summary>Presses the mouse on an item of the grid's context menu, which its items act on.</summary>
+    static void MenuDown(MessageTableCtrl table, string text) =>
+        Raise(table.getDataGridView().ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == text), "OnMouseDown",
+              new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+
     [Fact]
     public void MessagesBecomeRowsWithCountsAndTheirElements()
     {
@@ -46,6 +57,20 @@ public class MessageTableTests
             Assert.Equal("1 Message", Button(table, "Message").Text);
             Assert.Equal("message", table.getXmlElement(3).Name);
             Assert.Equal("Open wire", table.getXmlElement(3).InnerText);
+            Assert.InRange(table.getDataGridView().Columns["Component"].Width, 60, 200);
+            Assert.InRange(table.getDataGridView().Columns["Namespace"].Width, 60, 200);
+
+            var grid = table.getDataGridView();
+            grid.ClearSelection();
+            grid.Rows[3].Selected = true;
+            Clipboard.Clear();
+            MenuDown(table, "Copy Selected");
+            Assert.Contains("Open wire", Clipboard.GetText());
+            Assert.DoesNotContain("Started", Clipboard.GetText());
+            grid.ClearSelection();
+            Clipboard.Clear();
+            MenuDown(table, "Copy");
+            Assert.Contains("Started", Clipboard.GetText());
         }
     }
 
@@ -88,6 +113,22 @@ public class MessageTableTests
             Assert.Equal("", table.getExpandedMessageTypes());
             grid.ExpandAll();
             Assert.Equal(new[] { "Bad value", "Open wire", "Started", "Check units" }, Column(table, "Description").Where(d => d != ""));
+
+            // A message appended while grouped goes into its own group.
+            var added = doc.CreateElement("message");
+            added.SetAttribute("status", "error");
+            added.AppendChild(doc.CreateCDataSection("Late"));
+            doc.SelectSingleNode("//messagelist").AppendChild(added);
+            Assert.Equal(new[] { "Bad value", "Open wire", "Late", "Started", "Check units" }, Column(table, "Description").Where(d => d != ""));
+
+            // A collapsed component group stays collapsed when a status filter rebuilds the rows.
+            Raise(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(grid.Columns["Component"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            int w1 = grid.Rows.Cast<OutlookGridViewRow>().ToList().FindIndex(r => r.IsGroupRow && (string)r.Group.Value == "W1");
+            Raise(grid, "OnCellMouseDown", new DataGridViewCellMouseEventArgs(0, w1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            Assert.DoesNotContain("Open wire", Column(table, "Description"));
+            Button(table, "Warning").PerformClick();
+            Assert.DoesNotContain("Open wire", Column(table, "Description"));
+            Assert.Contains("Bad value", Column(table, "Description"));
         }
     }
 }

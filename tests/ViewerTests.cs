@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -39,6 +40,16 @@ public class ViewerTests
             Item(dlg, "tbPorts").PerformClick();
             Assert.True(grids["Ports"].Visible);
             Assert.False(grids["Parameters"].Visible);
+
+            // Each tab shows its caption: dark text pixels within its own bounds.
+            ToolStrip tabs = Item(dlg, "tbPorts").Owner;
+            using (var shot = new Bitmap(tabs.Width, tabs.Height))
+            {
+                tabs.DrawToBitmap(shot, new Rectangle(Point.Empty, tabs.Size));
+                foreach (ToolStripTab tab in tabs.Items.OfType<ToolStripTab>())
+                    Assert.Contains(Enumerable.Range(tab.Bounds.Left, tab.Width).SelectMany(x => Enumerable.Range(tab.Bounds.Top, tab.Height).Select(y => shot.GetPixel(x, y))),
+                                    c => c.GetBrightness() < 0.3);
+            }
         }
     }
 

@@ -713,8 +713,8 @@ namespace OutlookStyleGrid
 
         /// <summary>
         /// NodeInserted fires for inserts anywhere in the document, so only direct children of the
-        /// tracked messagelist are handled. The new row is appended at the end and is not sorted
-        /// into place.
+        /// tracked messagelist are handled. The new row is appended at the end, and while the rows
+        /// are grouped, they are grouped again so that it sits in its own group.
         /// </summary>
         void cDocument_NodeInserted(object sender, XmlNodeChangedEventArgs e)
         {
@@ -726,6 +726,10 @@ namespace OutlookStyleGrid
                     //set row Tag to xml element
                     row.Tag = e.Node as XmlNode;
                     dataGridView1.Rows.Add(row as DataGridViewRow);
+                    if (this.iSortColIndex >= 0)
+                    {
+                        sortColumn();
+                    }
                 }
                 updateToolStripButtons();
                 dataGridView1.scrollTo(-1);
@@ -773,7 +777,8 @@ namespace OutlookStyleGrid
             // the selection is cleared afterwards.
             dataGridView1.SelectAll();
             dataGridView1.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableAlwaysIncludeHeaderText;
-            if (dataGridView1.GetCellCount(DataGridViewElementStates.Selected) > 0)
+            // SelectedCells is asked, as Mono's grid counts no cells by their Selected state.
+            if (dataGridView1.SelectedCells.Count > 0)
             {
                 try
                 {
@@ -792,7 +797,8 @@ namespace OutlookStyleGrid
         private void copySelectedToolStripMenuItem_MouseDown(object sender, MouseEventArgs e)
         {
             dataGridView1.ClipboardCopyMode = DataGridViewClipboardCopyMode.EnableAlwaysIncludeHeaderText;
-            if (dataGridView1.GetCellCount(DataGridViewElementStates.Selected) > 0)
+            // SelectedCells is asked, as Mono's grid counts no cells by their Selected state.
+            if (dataGridView1.SelectedCells.Count > 0)
             {
                 try
                 {
@@ -1306,6 +1312,7 @@ namespace OutlookStyleGrid
             this.Component.HeaderText = COMPONENT_COLUMN_NAME;
             this.Component.Name = COMPONENT_COLUMN_NAME;
             this.Component.ReadOnly = true;
+            this.Component.Width = 100;
             this.Component.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
             this.Component.ToolTipText = "Click here to sort messages by component";
             // 
@@ -1315,6 +1322,7 @@ namespace OutlookStyleGrid
             this.Namespace.HeaderText = NAMESPACE_COLUMN_NAME;
             this.Namespace.Name = NAMESPACE_COLUMN_NAME;
             this.Namespace.ReadOnly = true;
+            this.Namespace.Width = 100;
             this.Namespace.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
             this.Namespace.ToolTipText = "Click here to sort messages by namespace";
             // 

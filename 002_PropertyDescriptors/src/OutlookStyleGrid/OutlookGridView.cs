@@ -55,11 +55,11 @@ namespace OutlookStyleGrid
 		}
 
 		/// <summary>
-		/// Forgets the collapsed groups, so the next grouping starts expanded.
+		/// Called before the owner rebuilds the rows; the collapsed groups are kept, so a rebuilt
+		/// grouping keeps them collapsed.
 		/// </summary>
 		public static void clear()
 		{
-			oCollapsed.Clear();
 		}
 
 		/// <summary>

@@ -60,14 +60,16 @@ namespace PropertyViewer
 
                 oFormat.Alignment = StringAlignment.Center;
                 oFormat.LineAlignment = StringAlignment.Center;
+                // The tab paints in its own bounds: under Mono the clip rectangle is the whole strip.
+                Rectangle bounds = new Rectangle(Point.Empty, this.Size);
                 // Width minus one makes rect.Right the last pixel column, so the right border line
                 // falls inside the painted area.
                 Rectangle rect = new Rectangle(
-                    e.ClipRectangle.Left,
-                    e.ClipRectangle.Top,
-                    e.ClipRectangle.Width - 1,
-                    e.ClipRectangle.Height);
-                e.Graphics.FillRectangle(brushWhite, e.ClipRectangle);
+                    bounds.Left,
+                    bounds.Top,
+                    bounds.Width - 1,
+                    bounds.Height);
+                e.Graphics.FillRectangle(brushWhite, bounds);
                 e.Graphics.DrawLine(penBlack, new Point(rect.Left, rect.Top), new Point(rect.Right, rect.Top));
                 e.Graphics.DrawLine(penBlack, new Point(rect.Left, rect.Top), new Point(rect.Left, rect.Bottom));
                 e.Graphics.DrawLine(penBlack, new Point(rect.Right, rect.Top), new Point(rect.Right, rect.Bottom));
@@ -100,14 +102,16 @@ namespace PropertyViewer
 
                 oFormat.Alignment = StringAlignment.Center;
                 oFormat.LineAlignment = StringAlignment.Center;
+                // The tab paints in its own bounds: under Mono the clip rectangle is the whole strip.
+                Rectangle bounds = new Rectangle(Point.Empty, this.Size);
                 // Starting two pixels lower than a selected tab makes the selected tab look raised
                 // above its neighbours.
                 Rectangle rect = new Rectangle(
-                    e.ClipRectangle.Left,
-                    e.ClipRectangle.Top + 2,
-                    e.ClipRectangle.Width - 1,
-                    e.ClipRectangle.Height - 2);
-                e.Graphics.FillRectangle(brushWhite, e.ClipRectangle);
+                    bounds.Left,
+                    bounds.Top + 2,
+                    bounds.Width - 1,
+                    bounds.Height - 2);
+                e.Graphics.FillRectangle(brushWhite, bounds);
 
                 // Splits the inner area into two gradient bands. For example, a 24-pixel clip
                 // gives rect height 22 and iMiddle 10. The top band is 10 rows from Top+1, and the
