@@ -16,9 +16,14 @@ public class HelperTests
     public void ParamListIsBuiltFromFormAndReadBack()
     {
         var form = XElement.Parse("<form><category><parameter name='V' type='Real' unit='kV'><value>5</value></parameter>" +
+                                  "<parameter name='N' type='Integer'><value>2</value></parameter>" +
+                                  "<parameter name='TB' type='Table'><column name='x'/><column name='y'/><row>1, 2</row><row>3, 4</row></parameter>" +
                                   "<parameter name='T' type='Text'><value>abc</value></parameter></category></form>");
         XElement list = XUtility.CreateParamList(form, "P");
         Assert.Equal("5 kV", XUtility.GetParamValue(list, "V"));
+        Assert.StartsWith("2", XUtility.GetParamValue(list, "N"));
+        Assert.Equal("dim (2,2)", XUtility.GetParamValue(list, "TB"));
+        Assert.Equal(new[] { "1, 2", "3, 4" }, XUtility.SelectParam(list, "TB").Elements("row").Select(r => r.Value));
         Assert.True(XUtility.SetParamValue(list, "T", "xyz"));
         Assert.False(XUtility.SetParamValue(list, "missing", "1"));
         Assert.Equal("xyz", (string)XUtility.SelectParam(list, "T").Attribute("value"));
@@ -54,13 +59,17 @@ public class HelperTests
     [Fact]
     public void BindingListSortsFindsAndRestoresOrder()
     {
-        var list = new TableBindingList<Row> { new Row { Name = "b", Size = 2 }, new Row { Name = "c", Size = 3 }, new Row { Name = "a", Size = 1 } };
-        var size = TypeDescriptor.GetProperties(typeof(Row))["Size"];
-        ((IBindingList)list).ApplySort(size, ListSortDirection.Descending);
-        Assert.Equal("cba", string.Concat(list.Select(r => r.Name)));
-        Assert.Equal(2, list.Find("name", "a"));
+        var list = new TableBindingList<Row>();
+        foreach (var (name, size) in new[] { ("a", 1), ("b", 2), ("c", 3), ("d", 1), ("e", 2) })
+            list.Add(new Row { Name = name, Size = size });
+        var properties = TypeDescriptor.GetProperties(typeof(Row));
+        ((IBindingList)list).ApplySort(properties["Size"], ListSortDirection.Ascending);
+        Assert.Equal("adbec", string.Concat(list.Select(r => r.Name)));
+        ((IBindingList)list).ApplySort(properties["Name"], ListSortDirection.Descending);
+        Assert.Equal("edcba", string.Concat(list.Select(r => r.Name)));
+        Assert.Equal(4, list.Find("name", "a"));
         list.RemoveSort();
-        Assert.Equal("bca", string.Concat(list.Select(r => r.Name)));
+        Assert.Equal("abcde", string.Concat(list.Select(r => r.Name)));
     }
 
     [Fact]

@@ -91,18 +91,20 @@ namespace XDocUtility
                 foreach (XElement par in form.Descendants("parameter"))
                 {
                     string name_par = (string)par.Attribute("type");
-                    string value_par = (string)par.Element("value");
-                    // Integer and Real parameters must carry a "unit" attribute, which is appended
-                    // after a space. For example, value 5 with unit kV becomes "5 kV".
+                    // A missing value, as a table has, counts as empty.
+                    string value_par = (string)par.Element("value") ?? "";
+                    // For Integer and Real parameters the "unit" attribute is appended after a
+                    // space; a missing one counts as empty. For example, value 5 with unit kV
+                    // becomes "5 kV".
                     if (name_par == "Integer" || name_par == "Real")
                     {
-                        value_par = value_par + " " + par.Attribute("unit").Value;
+                        value_par = value_par + " " + (string)par.Attribute("unit");
                     }
                     XElement param = new XElement("param", new XAttribute("name", (string)par.Attribute("name")), new XAttribute("value", value_par));
                     ele.Add(param);
                     // For a table, each row's text is copied as a child "row" element. The value
                     // is replaced by the dimensions, so 3 rows and 2 columns give "dim (3,2)".
-                    if(name_par == "table")
+                    if(name_par == "Table")
                     {
                         // Counts every "column" descendant of the parameter, which sets the second
                         // dimension.

@@ -37,14 +37,18 @@ namespace XmlProperty
                 sortPropertyValue = prop;
                 sortDirectionValue = direction;
 
-                // Snapshot of the current order, which RemoveSortCore uses to undo the sort.
-                unsortedItems = new ArrayList(Count);
+                // Snapshot of the order before any sort, which RemoveSortCore restores; a sort of
+                // an already sorted list keeps it.
+                bool snapshot = unsortedItems == null;
+                if (snapshot)
+                    unsortedItems = new ArrayList(Count);
 
                 foreach (T item in this.Items)
                 {
                     object o = item;
                     sortedList.Add(prop.GetValue(o));
-                    unsortedItems.Add(o);
+                    if (snapshot)
+                        unsortedItems.Add(o);
                 }
                 // Only the property values are sorted; items are then moved to match them.
                 sortedList.Sort();
@@ -53,11 +57,14 @@ namespace XmlProperty
                     sortedList.Reverse();
                 }
 
-                // Each position takes the first item whose value equals the sorted value, so items
-                // with equal keys can end up out of place.
+                // Each position takes the first item not yet placed whose value equals the sorted
+                // value.
                 for (int i = 0; i < this.Count; i++)
                 {
-                    int newIndex = Find(prop.Name, sortedList[i]);
+                    int newIndex = -1;
+                    for (int j = i; j < this.Count && newIndex < 0; j++)
+                        if (object.Equals(prop.GetValue(this[j]), sortedList[i]))
+                            newIndex = j;
                     if (newIndex >= 0 && newIndex != i)
                     {
                         T temp = this[i];
@@ -111,6 +118,8 @@ namespace XmlProperty
 
                     OnListChanged(new
                        ListChangedEventArgs(ListChangedType.Reset, -1));
+                    // The list is unsorted again, so the next sort takes a new snapshot.
+                    unsortedItems = null;
                 }
             } catch (Exception ex)
             {
