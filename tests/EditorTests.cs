@@ -12,6 +12,7 @@ using System.Xml.Linq;
 using Microsoft.VisualC.MFC;
 using XmlProperty;
 using Xunit;
+using static UserActions;
 
 public class EditorTests
 {
@@ -69,7 +70,7 @@ public class EditorTests
         public void Browse(string label, string fileName)
         {
             var entry = Row(label);
-            using (Dialogs.Answer(fileName, "Open"))
+            using (Answer(fileName, "Open"))
                 entry.GetType().GetMethod("EditValue", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
                     .Invoke(entry, new object[] { Control.propertyGrid.getGridControl() });
         }
@@ -313,14 +314,14 @@ public class EditorTests
             {
                 ed.Control.enableImportExport(true);
                 ed.Prop("L").SetValue(null, "4 [m]");
-                using (Dialogs.Answer(path, "Save"))
+                using (Answer(path, "Save"))
                     ed.Button("exportButton").PerformClick();
                 Assert.Contains("1:2;3:4;", File.ReadAllText(path));
 
                 ed.Prop("L").SetValue(null, "9 [m]");
                 ed.Prop("N").SetValue(null, "8");
                 ((XmlElement)ed.Paramlist.SelectSingleNode("param[@name='TB']/row")).InnerText = "0, 0";
-                using (Dialogs.Answer(path, "Open"))
+                using (Answer(path, "Open"))
                     ed.Button("importButton").PerformClick();
                 Assert.Equal("4 [m]", ed.Value("L"));
                 Assert.Equal("3", ed.Value("N"));

@@ -10,6 +10,7 @@ using Timer = System.Windows.Forms.Timer;
 using System.Xml;
 using XmlTable;
 using Xunit;
+using static UserActions;
 
 public class GridTests
 {
@@ -67,11 +68,6 @@ public class GridTests
             Assert.Equal(1, grid.Changes);
         }
     }
-
-    /// <summary>Calls a control's protected On... method, as its window does on a mouse or key event.</summary>
-    static object Raise(Control control, string method, params object[] args) =>
-        control.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
-            .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(control, args);
 
     const string Schema = "<form><table name='Bus'><column name='Name' caption='Bus name' type='Text' width='80' displayindex='1'/>" +
                           "<column name='Volts' caption='kV' type='Real' width='50' displayindex='0' readonly='true'/>" +
@@ -251,7 +247,7 @@ public class GridTests
             for (int i = 0; i < 1300; i++)
                 ds.Tables["BUS"].Rows.Add(i.ToString(), "Bus " + i);
             grid.displayTable("BUS");
-            var tables = Dialogs.All(grid).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()).Single();
+            var tables = All(grid).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripComboBox>()).Single();
             tables.SelectedIndex = 0;
             Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);
         }

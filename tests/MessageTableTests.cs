@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using OutlookStyleGrid;
 using Xunit;
+using static UserActions;
 
 public class MessageTableTests
 {
@@ -33,10 +33,6 @@ public class MessageTableTests
 
     static ToolStripButton Button(MessageTableCtrl table, string suffix) =>
         table.Controls.OfType<ToolStrip>().Single().Items.OfType<ToolStripButton>().Single(b => b.Text.EndsWith(suffix));
-
-    /// <summary>Calls a protected On... method, as the window does on a mouse event.</summary>
-    static void Raise(object target, string method, EventArgs args) =>
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { args });
 
     /// <summary>Presses the mouse on an item of the grid's context menu, which its items act on.</summary>
     static void MenuDown(MessageTableCtrl table, string text) =>

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using PropertyViewer;
 using Xunit;
-using static Dialogs;
+using static UserActions;
 
 public class ViewerTests
 {
@@ -64,7 +64,7 @@ public class ViewerTests
             bool help = false;
             dlg.Help += (s, e) => help = true;
 
-            using (Dialogs.Answer(path, "Save"))
+            using (Answer(path, "Save"))
                 Item(dlg, "btnSave").PerformClick();
 
             Assert.True(info.CSV);

@@ -89,12 +89,11 @@ namespace XmlProperty
 			// Hides every tool strip item that precedes categorizeButton, leaving only the buttons
 			// from categorizeButton onward. If categorizeButton is not in the strip, IndexOf gives
 			// -1 and nothing is hidden.
-			ToolStripItemCollection items = this.propertyGrid.ToolStrip.Items;
-			int index = items.IndexOf(this.categorizeButton);
+			int index = this.propertyGrid.ToolStrip.Items.IndexOf(this.categorizeButton);
 			// Mono's grid rebuilds its tool strip whenever the selected object changes, dropping
 			// these buttons; they are put back, in their order, and the grid's own hidden again.
 			// Mono places the strip by its Dock alone, so it is docked at the top there.
-			ToolStripItem[] buttons = items.Cast<ToolStripItem>().SkipWhile(item => item != this.categorizeButton).ToArray();
+			ToolStripItem[] buttons = this.propertyGrid.ToolStrip.Items.Cast<ToolStripItem>().SkipWhile(item => item != this.categorizeButton).ToArray();
 			this.propertyGrid.SelectedObjectsChanged += (sender, args) =>
 			{
 				if (buttons.Length > 0 && !this.propertyGrid.ToolStrip.Items.Contains(this.categorizeButton))

@@ -39,16 +39,13 @@ namespace XmlProperty
 
                 // Snapshot of the order before any sort, which RemoveSortCore restores; a sort of
                 // an already sorted list keeps it.
-                bool snapshot = unsortedItems == null;
-                if (snapshot)
-                    unsortedItems = new ArrayList(Count);
+                if (unsortedItems == null)
+                    unsortedItems = new ArrayList(this);
 
                 foreach (T item in this.Items)
                 {
                     object o = item;
                     sortedList.Add(prop.GetValue(o));
-                    if (snapshot)
-                        unsortedItems.Add(o);
                 }
                 // Only the property values are sorted; items are then moved to match them.
                 sortedList.Sort();

@@ -106,8 +106,9 @@ namespace XmlTable
 
 		/// <summary>
 		/// Builds or updates one grid column per schema column, found by name: its caption, width,
-		/// display index, visibility, auto-size mode and read-only state; Choice, Boolean and DropList columns become combo
-		/// columns listing the choice names, hyperlink columns become link columns.
+		/// display index, visibility, auto-size mode and read-only state; Choice, Boolean and
+		/// DropList columns become combo columns listing the choice names, hyperlink columns become
+		/// link columns.
 		/// </summary>
 		public void parseXml(XmlElement table)
 		{

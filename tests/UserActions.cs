@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
-static class Dialogs
+/// <summary>What a user does to the controls, done from a test.</summary>
+static class UserActions
 {
     public static IEnumerable<Control> All(Control parent) =>
         parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
@@ -27,4 +29,9 @@ static class Dialogs
         answer.Start();
         return answer;
     }
+
+    /// <summary>Calls a control's protected On... or Process... method, as its window does on a mouse or key event.</summary>
+    public static object Raise(object target, string method, params object[] args) =>
+        target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)
+            .First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(target, args);
 }
