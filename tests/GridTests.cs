@@ -36,6 +36,25 @@ public class GridTests
         protected override void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e) => Changes++;
     }
 
+    /// <summary>
+    /// A right-click on a cell, or on a header with -1 for its index: gives the menu the grid's
+    /// handler chose, which must be open, and closes it.
+    /// </summary>
+    static ContextMenuStrip RightClick(DataGridView view, int column, int row)
+    {
+        ContextMenuStrip given = null;
+        DataGridViewCellContextMenuStripNeededEventHandler seen = (s, e) => given = e.ContextMenuStrip;
+        view.CellContextMenuStripNeeded += seen;
+        Rectangle cell = view.GetCellDisplayRectangle(column, row, false);
+        var click = new MouseEventArgs(MouseButtons.Right, 1, cell.X + 5, cell.Y + 5, 0);
+        Raise(view, "OnMouseDown", click);
+        Raise(view, "OnMouseUp", click);
+        view.CellContextMenuStripNeeded -= seen;
+        Assert.True(given.Visible);
+        given.Close();
+        return given;
+    }
+
     [Fact]
     public void ColumnsAreBuiltFromAParameterForm()
     {
@@ -66,6 +85,7 @@ public class GridTests
             Raise(grid.dataGridView1, "OnMouseLeave", EventArgs.Empty);
             Assert.Equal("P9", table.Rows[0]["Id"]);
             Assert.Equal(1, grid.Changes);
+            Assert.Same(grid.contextMenuStrip1, RightClick(grid.dataGridView1, 1, 0));
         }
     }
 
@@ -96,23 +116,27 @@ public class GridTests
             Assert.False(view.Columns["Note"].Visible);
             Assert.Equal(DataGridViewAutoSizeColumnMode.Fill, view.Columns["Note"].AutoSizeMode);
 
-            Action<string> command = text => grid.contextMenuStrip1.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+            // The menu's items act on the right-clicked cell, and what they write stays once the
+            // user leaves the cell.
+            Action<int, string> command = (row, text) =>
+                RightClick(view, view.Columns["Name"].Index, row).Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+            command(1, "Copy");
+            command(0, "Paste");
             view.CurrentCell = view.Rows[1].Cells["Name"];
-            command("Copy");
-            view.CurrentCell = view.Rows[0].Cells["Name"];
-            command("Paste");
             Assert.Equal("B2", table.Rows[0]["Name"]);
-            command("Cut");
+            command(0, "Cut");
             Assert.Equal(DBNull.Value, table.Rows[0]["Name"]);
+            view.CurrentCell = view.Rows[1].Cells["Name"];
+            Assert.Equal("", table.Rows[0]["Name"].ToString());
 
-            command("Delete Row");
+            command(0, "Delete Row");
             Assert.Equal(DataRowState.Deleted, table.Rows[0].RowState);
             view.CurrentCell = view.Rows[1].Cells["Name"];
             Assert.Equal(new object[] { "B2", "B3", null }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["Name"].Value));
 
             // After the delete, grid row 1 is table row 2.
             Clipboard.SetText("Gamma");
-            command("Paste");
+            command(1, "Paste");
             Assert.Equal("Gamma", table.Rows[2]["Name"]);
 
             // Ctrl+X acts on key-down only: its key-up cuts nothing.
@@ -214,9 +238,8 @@ public class GridTests
 
             string drawn = null;
             grid.drawBusEvent += (s, e) => drawn = e.BusNumber;
-            var args = new DataGridViewCellContextMenuStripNeededEventArgs(1, 0);
-            grid.cellContextMenuNeeded(view, args);
-            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Draw Bus").PerformClick();
+            ContextMenuStrip busMenu = RightClick(view, 1, 0);
+            busMenu.Items.Cast<ToolStripItem>().First(i => i.Text == "Draw Bus").PerformClick();
             Assert.Equal("7", drawn);
 
             // The delete asks first; the answer comes from a timer, as the box is modal.
@@ -227,20 +250,22 @@ public class GridTests
                     box.DialogResult = DialogResult.Yes;
             };
             answer.Start();
-            view.CurrentCell = view.Rows[0].Cells["Name"];
-            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Delete Row").PerformClick();
+            busMenu.Items.Cast<ToolStripItem>().First(i => i.Text == "Delete Row").PerformClick();
             answer.Dispose();
-            view.CurrentCell = view.Rows[1].Cells["Name"];
             Assert.Equal(new object[] { "East", "West" }, ds.Tables["BUS"].Rows.Cast<DataRow>().Select(r => r["Name"]));
 
-            args.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "Clear").PerformClick();
-            Assert.Equal(DBNull.Value, ds.Tables["BUS"].Rows[1]["Name"]);
+            // The delete leaves no current row: the row header still gives its menu.
+            Assert.Contains("Delete Row", RightClick(view, -1, 1).Items.Cast<ToolStripItem>().Select(i => i.Text));
+            RightClick(view, 1, 1).Items.Cast<ToolStripItem>().First(i => i.Text == "Clear").PerformClick();
+            view.CurrentCell = view.Rows[0].Cells["Name"];
+            Assert.Equal("", ds.Tables["BUS"].Rows[1]["Name"].ToString());
 
             grid.displayTable("LINE");
             Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);
-            args = new DataGridViewCellContextMenuStripNeededEventArgs(0, 0);
-            grid.cellContextMenuNeeded(view, args);
-            Assert.Same(grid.contextMenuStrip1, args.ContextMenuStrip);
+            Assert.Same(grid.contextMenuStrip1, RightClick(view, 0, 0));
+            ds.Tables.Add("EMPTY").Columns.Add("X");
+            grid.displayTable("EMPTY");
+            Assert.Contains("Reset Columns", RightClick(view, 0, -1).Items.Cast<ToolStripItem>().Select(i => i.Text));
 
             // Mono cannot page in the rows past 1,280: the load fails there, and the grid still
             // follows the user's next pick of a table.

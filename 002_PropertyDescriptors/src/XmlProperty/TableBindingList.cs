@@ -76,8 +76,8 @@ namespace XmlProperty
         }
 
         /// <summary>
-        /// Swaps items back toward the snapshot order; snapshot entries whose value can no longer
-        /// be found are dropped from it.
+        /// Swaps items back toward the snapshot order; snapshot items no longer in the list are
+        /// dropped from it.
         /// </summary>
         protected override void RemoveSortCore()
         {
@@ -92,10 +92,7 @@ namespace XmlProperty
                     // position i, so i must stay.
                     for (int i = 0; i < unsortedItems.Count;)
                     {
-                        object output = unsortedItems[i].GetType().
-                            GetProperty(SortPropertyCore.Name).GetValue(unsortedItems[i], null);
-
-                        newIndex = Find(SortPropertyCore.Name, output);
+                        newIndex = IndexOf((T)unsortedItems[i]);
                         if (newIndex >= 0 && newIndex != i)
                         {
                             temp = this[i];

@@ -249,6 +249,25 @@ namespace XmlTable
 			base.OnMouseMove(e);
 		}
 
+		/// <summary>
+		/// A right-click on a cell or header asks CellContextMenuStripNeeded for its menu and shows
+		/// the one the handler gives. Only under Mono, whose grid raises no such event; .NET
+		/// Framework raises it itself.
+		/// </summary>
+		protected override void OnMouseUp(MouseEventArgs e)
+		{
+			base.OnMouseUp(e);
+			if (e.Button != MouseButtons.Right || Type.GetType("Mono.Runtime") == null)
+				return;
+			HitTestInfo hit = this.HitTest(e.X, e.Y);
+			if (hit.Type != DataGridViewHitTestType.None)
+			{
+				DataGridViewCellContextMenuStripNeededEventArgs args = new DataGridViewCellContextMenuStripNeededEventArgs(hit.ColumnIndex, hit.RowIndex);
+				this.OnCellContextMenuStripNeeded(args);
+				args.ContextMenuStrip?.Show(this, e.Location);
+			}
+		}
+
 		protected override void OnRowPostPaint(DataGridViewRowPostPaintEventArgs e)
 		{
 			base.OnRowPostPaint(e);

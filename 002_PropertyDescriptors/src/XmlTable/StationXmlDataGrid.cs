@@ -310,7 +310,7 @@ namespace XmlTable
             // The row being right clicked may already be deleted
             DataRow xrow = getCurrentRow();
             // A deleted row cannot be read; no menu is assigned for it.
-            if (xrow.RowState == DataRowState.Deleted)
+            if (xrow != null && xrow.RowState == DataRowState.Deleted)
             {
               return;
             }

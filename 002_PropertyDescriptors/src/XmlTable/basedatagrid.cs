@@ -212,7 +212,8 @@ namespace XmlTable {
 		private void setCellValue(int row_index, int col_index, object value)
 		{
 			// A row bound to a DataRow is written through it, whatever the grid's order. Any other
-			// row, such as the new-row line, is written straight into the grid cell.
+			// row, such as the new-row line, is written straight into the grid cell. The edit box
+			// then takes the new value, so leaving the cell does not write the old text back.
 			DataRow row = this.getBoundDataRow(this.dataGridView1.Rows[row_index]);
 			if (row!=null)
 			{
@@ -222,6 +223,7 @@ namespace XmlTable {
 			{
 				this.dataGridView1.Rows[row_index].Cells[col_index].Value = value;
 			}
+			this.dataGridView1.RefreshEdit();
 		}
 
 		private void onCopy()
