@@ -65,11 +65,13 @@ public class HelperTests
         var properties = TypeDescriptor.GetProperties(typeof(Row));
         ((IBindingList)list).ApplySort(properties["Size"], ListSortDirection.Ascending);
         Assert.Equal("adbec", string.Concat(list.Select(r => r.Name)));
-        list.RemoveSort();
-        Assert.Equal("abcde", string.Concat(list.Select(r => r.Name)));
         ((IBindingList)list).ApplySort(properties["Name"], ListSortDirection.Descending);
         Assert.Equal("edcba", string.Concat(list.Select(r => r.Name)));
         Assert.Equal(4, list.Find("name", "a"));
+        list.RemoveSort();
+        Assert.Equal("abcde", string.Concat(list.Select(r => r.Name)));
+        // Items with repeated values go back to their own places.
+        ((IBindingList)list).ApplySort(properties["Size"], ListSortDirection.Ascending);
         list.RemoveSort();
         Assert.Equal("abcde", string.Concat(list.Select(r => r.Name)));
     }
