@@ -18,6 +18,7 @@ public class EditorTests
 {
     const string Form = @"<form name='Demo'>
   <category name='General'>
+    <!-- counts and switches -->
     <parameter name='N' type='Integer' desc='Count' min='0' max='10'><value>3</value></parameter>
     <parameter name='On' type='Boolean' desc='On'><value>true</value><choice>1 = Yes</choice><choice>0 = No</choice></parameter>
     <parameter name='Extra' type='Text' desc='Extra'><value>a b</value><vis>On</vis><cond>N &lt; 5</cond></parameter>
@@ -36,6 +37,7 @@ public class EditorTests
         public readonly PropertyEditorControl Control = new PropertyEditorControl();
         public readonly XmlElement Paramlist;
         public readonly List<XmlNode> Updates = new List<XmlNode>();
+        public bool Loaded;
 
         public Editor(string form = Form, string paramlist = null)
         {
@@ -45,6 +47,7 @@ public class EditorTests
             Host.Controls.Add(Control);
             Paramlist = (XmlElement)doc.SelectSingleNode("//paramlist") ?? Control.createParamlist(formElement);
             Control.ObjectUpdate += (s, e) => Updates.Add(e.Node);
+            Control.Load += (s, e) => Loaded = true;
             Control.showProperties(formElement, Paramlist);
             Host.Show();
             Application.DoEvents();
@@ -105,6 +108,14 @@ public class EditorTests
             ed.Reset("Count");
             Assert.Equal("3", ed.Value("N"));
             Assert.Equal("N", ((XmlElement)Assert.Single(ed.Updates)).GetAttribute("name"));
+            Assert.True(ed.Loaded);
+
+            // Shown again with another paramlist, the edits go to that one.
+            var second = (XmlElement)ed.Paramlist.CloneNode(true);
+            ed.Control.showProperties(ed.Control.xmlDocumentElement(), second);
+            ed.Prop("N").SetValue(null, "5");
+            Assert.Equal("5", second.SelectSingleNode("param[@name='N']/@value").Value);
+            Assert.Equal("3", ed.Value("N"));
         }
     }
 
@@ -220,6 +231,9 @@ public class EditorTests
             Assert.Equal(new[] { "b.txt", "c.txt" }, ed.Paramlist.SelectNodes("param[@name='MF']/item").Cast<XmlNode>().Select(n => Path.GetFileName(n.InnerText)));
             Application.DoEvents();
             Assert.Equal(new[] { "CH", "RC", "FN", "MF" }, ed.Updates.Select(n => ((XmlElement)n).GetAttribute("name")));
+            // A new list replaces every item of the old one.
+            ed.Commit("MF", "a.txt");
+            Assert.Equal("a.txt", ed.Paramlist.SelectSingleNode("param[@name='MF']").InnerText);
         }
         Directory.Delete(dir, true);
     }
@@ -239,6 +253,80 @@ public class EditorTests
             ed.Prop("On").SetValue(null, "Yes");
             Assert.Equal("1", ed.Paramlist.GetAttribute("au"));
         }
+    }
+
+    [Fact]
+    public void ResetsWriteTheDefaultAndShowIt()
+    {
+        const string form = @"<form name='R'><category name='A'>
+  <parameter name='R' type='Real' unit='m'/>
+  <parameter name='Z' type='Complex' unit='kV'/>
+  <parameter name='LS' type='LineStyle'><value>1</value></parameter>
+  <parameter name='AB' type='attrBoolean' attribute='ab'><value>true</value><choice>1 = Yes</choice><choice>0 = No</choice></parameter>
+</category></form>";
+        using (var ed = new Editor(form, "<paramlist ab='True'><param name='R' value=''/><param name='Z' value=''/><param name='LS' value='1'/></paramlist>"))
+        {
+            // Without a default or bounds, the reset value reads back as a number.
+            ed.Reset("R");
+            Assert.IsType<double>(((PropertyDescriptors.XmlDialog.XmlBaseProperty)ed.Prop("R")).ConvertedValue);
+            ed.Reset("Z");
+            Assert.IsType<Tuple<double, double>>(((PropertyDescriptors.XmlDialog.XmlBaseProperty)ed.Prop("Z")).ConvertedValue);
+
+            ed.Prop("LS").SetValue(null, ed.Prop("LS").Converter.ConvertFromString("Dot"));
+            ed.Reset("LS");
+            Assert.Equal("Dash", ed.Prop("LS").GetValue(null).ToString());
+            Assert.Equal("Yes", ed.Prop("AB").GetValue(null));
+        }
+
+        var doc = new XmlDocument();
+        doc.LoadXml("<r><parameter name='PB' index='0'><value>true,5</value><choice>1 = Yes</choice><choice>0 = No</choice></parameter><param value='true,5'/>" +
+                    "<parameter name='C'><value>9</value><choice>1 = Short</choice><choice>2 = Long</choice></parameter><param value='9'/></r>");
+        var parameters = doc.SelectNodes("//parameter").Cast<XmlElement>().ToArray();
+        var values = doc.SelectNodes("//param").Cast<XmlElement>().ToArray();
+        var partial = new PropertyDescriptors.XmlDialog.XmlPartialBooleanProperty(values[0], parameters[0], null);
+        partial.SetValue(null, "No");
+        partial.ResetValue(null);
+        Assert.Equal("Yes", partial.GetValue(null));
+        // A default that is no choice gives the first choice, its name shown and its value stored.
+        var combo = new PropertyDescriptors.XmlDialog.XmlComboExProperty(values[1], parameters[1]);
+        combo.Create();
+        Assert.Equal("Short", combo.GetValue(null));
+        Assert.Equal("1", combo.PropertyValue);
+    }
+
+    [Fact]
+    public void DescriptorsReadBackWhatTheyStore()
+    {
+        const string form = @"<form name='D'><category name='A'>
+  <parameter name='Z' type='Complex' unit='kV'><value>1, 2</value></parameter>
+  <parameter name='DQ' type='AttrDrawingPoint' minx='0' miny='0' maxx='9' maxy='9' snap='1'/>
+  <parameter name='DZ' type='AttrDrawingSize' maxw='9' maxh='9'/>
+</category></form>";
+        using (var ed = new Editor(form, "<paramlist><param name='Z' value='1, 2 [kV]'/></paramlist>"))
+        {
+            Assert.Equal(Tuple.Create(1.0, 2.0), ((PropertyDescriptors.XmlDialog.XmlBaseProperty)ed.Prop("Z")).ConvertedValue);
+            // Drawing points and sizes without bound attributes live in memory.
+            Assert.False(ed.Prop("DQ").ShouldSerializeValue(null));
+            Assert.False(ed.Prop("DZ").ShouldSerializeValue(null));
+        }
+
+        var doc = new XmlDocument();
+        doc.LoadXml("<r><parameter name='P' min='0' max='10'><value>true</value><choice>1 = Yes</choice><choice>0 = No</choice></parameter><param value='3'>plain</param><code><![CDATA[old]]></code></r>");
+        var parameter = (XmlElement)doc.SelectSingleNode("//parameter");
+        var param = (XmlElement)doc.SelectSingleNode("//param");
+        var cdata = new PropertyDescriptors.XmlDialog.XmlCDataProperty((XmlElement)doc.SelectSingleNode("//code"), parameter);
+        cdata.SetValue(null, "new");
+        Assert.Equal("new", cdata.GetValue(null));
+        Assert.Equal("plain", new PropertyDescriptors.XmlDialog.XmlInnerMTextProperty(param, parameter).GetValue(null));
+        Assert.Equal("Yes", new PropertyDescriptors.XmlDialog.XmlAttrBooleanProperty(null, parameter).GetValue(null));
+
+        // A number too large for an integer is refused, as one out of bounds is.
+        var boxes = new List<string>();
+        var integer = new PropertyDescriptors.XmlDialog.XmlPartialIntegerProperty(param, parameter, null);
+        using (AnswerBoxes(DialogResult.OK, boxes))
+            integer.SetValue(null, "99999999999");
+        Assert.Equal("3", integer.GetValue(null));
+        Assert.Single(boxes);
     }
 
     [Fact]
@@ -335,6 +423,40 @@ public class EditorTests
     }
 
     [Fact]
+    public void ImportReadsFontsFillStylesAndLegacyFiles()
+    {
+        const string form = @"<form name='S'><category name='A'>
+  <parameter name='F' type='Font'><value>Tahoma, 9pt</value></parameter>
+  <parameter name='FS' type='FillStyle'><value>2</value></parameter>
+</category></form>";
+        string path = Path.GetTempFileName();
+        try
+        {
+            using (var ed = new Editor(form))
+            {
+                File.WriteAllLines(path, new[] { ",F,FS", "0,\"Tahoma, 12pt\",4" });
+                PropertySerializer.Deserialize(ed.Control.Categories, 0, path);
+                Assert.EndsWith(", 12pt", ed.Value("F"));
+                Assert.Equal("4", ed.Value("FS"));
+
+                // A legacy file for another component, with no blank line before its header, is
+                // read from its names line once the user agrees.
+                File.WriteAllLines(path, new[] { "Parameters", "[S 5]", "F,FS", "Tahoma; 8pt,1" });
+                var boxes = new List<string>();
+                using (AnswerBoxes(DialogResult.Yes, boxes))
+                    PropertySerializer.Deserialize(ed.Control.Categories, 0, path);
+                Assert.Equal(new[] { "Import Parameters From File" }, boxes);
+                Assert.EndsWith(", 8pt", ed.Value("F"));
+                Assert.Equal("1", ed.Value("FS"));
+            }
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
+
+    [Fact]
     public void HelpDataDescribesTheFormValuesAndTexts()
     {
         using (var ed = new Editor())
@@ -351,6 +473,18 @@ public class EditorTests
             ed.Prop("Extra").SetValue(null, "line 1\n\"line\" 2");
             var reader = JsonReaderWriterFactory.CreateJsonReader(System.Text.Encoding.UTF8.GetBytes(source.GetData().ToString()), XmlDictionaryReaderQuotas.Max);
             Assert.Equal("line 1\n\"line\" 2", XDocument.Load(reader).Root.Element("values").Element("Extra").Value);
+        }
+
+        // A choice in a disabled category has never been evaluated: its choices count as enabled.
+        const string form = @"<form name='H'><category name='A'><parameter name='N' type='Integer'><value>1</value></parameter></category>
+  <category name='B'><cond>false</cond><parameter name='M' type='Choice'><value>1</value><choice>1 = One</choice><choice cond='N &gt; 5'>2 = Two</choice></parameter></category></form>";
+        using (var ed = new Editor(form))
+        {
+            var source = new PropertyHelpDataSource(ed.Control);
+            string update = null;
+            source.Update += (s, e) => update = e.Delta.ToString();
+            source.UpdateValue("N");
+            Assert.Contains("{\"value\":\"2\",\"enabled\":true}", update);
         }
     }
 
@@ -423,6 +557,13 @@ public class EditorTests
             grid.RelativeSplitterPosition = 0.5;
             Assert.InRange(grid.RelativeSplitterPosition, 0.45, 0.55);
             Assert.NotNull(grid.ToolStrip);
+            // A splitter set in pixels keeps them when the grid is resized.
+            grid.AbsoluteSplitterPosition = 100;
+            grid.Width += 80;
+            Assert.Equal(100, grid.AbsoluteSplitterPosition);
+
+            grid.SelectedObject = null;
+            Assert.False(grid.processTabKey());
         }
     }
 
@@ -431,6 +572,8 @@ public class EditorTests
     {
         using (var dlg = new ColourListEditor("Red; #ff00ff00"))
             Assert.Equal("Red; #ff00ff00", dlg.Value);
+        using (var dlg = new ColourListEditor(""))
+            Assert.Single(All(dlg).OfType<ListView>().Single().Items.Cast<ListViewItem>());
         using (var folder = new PropertyDescriptors.FolderDialog())
         {
             folder.Folder = Path.GetTempPath();

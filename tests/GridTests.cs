@@ -59,7 +59,7 @@ public class GridTests
     public void ColumnsAreBuiltFromAParameterForm()
     {
         var form = Xml("<form name='Pumps'><category><parameter name='Id' type='Text' desc='Ident'/>" +
-                       "<parameter name='Kind' type='Choice' desc='Kind'><choice>1 = Fast</choice><choice>2 = Slow</choice></parameter></category></form>");
+                       "<parameter name='Kind' type='Choice' desc='Kind'><choice>1 = Fast</choice><choice>2 = Slow</choice><choice>3</choice></parameter></category></form>");
         var grid = Shown(new ChangeReportingGrid(), out var host);
         using (host)
         {
@@ -68,7 +68,7 @@ public class GridTests
             var columns = grid.dataGridView1.Columns;
             Assert.Equal(new[] { "Ident", "Kind" }, columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
             var kind = Assert.IsType<DataGridViewComboBoxColumn>(columns["Kind"]);
-            Assert.Equal(new[] { "Fast", "Slow" }, (string[])kind.DataSource);
+            Assert.Equal(new[] { "Fast", "Slow", "3" }, (string[])kind.DataSource);
             Assert.Equal(DataGridViewComboBoxDisplayStyle.Nothing, kind.DisplayStyle);
             Assert.Equal(60, columns["Id"].Width);
             Assert.True(grid.dataGridView1.RowHeaderNumbering);
@@ -138,6 +138,16 @@ public class GridTests
             Clipboard.SetText("Gamma");
             command(1, "Paste");
             Assert.Equal("Gamma", table.Rows[2]["Name"]);
+            Assert.Same(table.Rows[2], grid.getCurrentRow());
+            view.CurrentCell = view.Rows[0].Cells["Name"];
+            grid.setCurrentRow(table.Rows[2]);
+            Assert.Equal(1, view.CurrentCell.RowIndex);
+            // An empty clipboard pastes nothing; the empty new-row line copies as empty text.
+            Clipboard.Clear();
+            command(1, "Paste");
+            Assert.Equal("Gamma", table.Rows[2]["Name"]);
+            command(2, "Copy");
+            Assert.Equal("", Clipboard.GetText());
 
             // Ctrl+X acts on key-down only: its key-up cuts nothing.
             var keyUp = Message.Create(IntPtr.Zero, 0x101, (IntPtr)(int)(Keys.X | Keys.Control), IntPtr.Zero);
@@ -259,6 +269,13 @@ public class GridTests
             RightClick(view, 1, 1).Items.Cast<ToolStripItem>().First(i => i.Text == "Clear").PerformClick();
             view.CurrentCell = view.Rows[0].Cells["Name"];
             Assert.Equal("", ds.Tables["BUS"].Rows[1]["Name"].ToString());
+
+            // Delete while a cell is edited is the text box's own; it clears no cell.
+            view.CurrentCell = view.Rows[0].Cells["Name"];
+            view.BeginEdit(true);
+            Raise(grid, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero));
+            view.CancelEdit();
+            Assert.Equal("East", ds.Tables["BUS"].Rows[0]["Name"]);
 
             grid.displayTable("LINE");
             Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);

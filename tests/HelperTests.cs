@@ -44,10 +44,12 @@ public class HelperTests
     public void SearchFindsComponentsAndSortOrdersThem()
     {
         var doc = XElement.Parse("<schematic><User name='b' defn='master:pgb'><param name='x' value='Volt'/></User>" +
-                                 "<User name='a' defn='master:pgb'><param name='y' value='volts'/></User><User name='c'/></schematic>");
+                                 "<User name='a' defn='master:pgb'><param name='y' value='volts'/></User><User name='c'/>" +
+                                 "<Frame name='p' classid='PlotFrame'/><Frame name='g' classid='GraphFrame'><param value='volt'/></Frame></schematic>");
         var found = XUtility.LinqSearch(doc, "volt", XUtility.SearchType.OUTPUTCHANNEL, false, false);
         Assert.Equal(new[] { "a", "b" }, XUtility.LinqSort(found, "name", true).Select(e => (string)e.Attribute("name")));
         Assert.Single(XUtility.LinqSearch(doc, "Volt", XUtility.SearchType.COMPONENT, true, true));
+        Assert.Equal("g", (string)Assert.Single(XUtility.LinqSearch(doc, "volt", XUtility.SearchType.GRAPH_CURVE_PLOT, false, false)).Attribute("name"));
     }
 
     public class Row
@@ -74,6 +76,13 @@ public class HelperTests
         ((IBindingList)list).ApplySort(properties["Size"], ListSortDirection.Ascending);
         list.RemoveSort();
         Assert.Equal("abcde", string.Concat(list.Select(r => r.Name)));
+        // Once the sort is removed, a new item stays where it is added.
+        list.AddNew().Size = 0;
+        list.EndNew(list.Count - 1);
+        Assert.Equal(0, list.Last().Size);
+        // An item without a value is passed over.
+        list[0].Name = null;
+        Assert.Equal(1, list.Find("name", "b"));
     }
 
     [Fact]

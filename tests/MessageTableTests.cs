@@ -118,6 +118,8 @@ public class MessageTableTests
             Assert.Equal(new[] { "Bad value", "Open wire", "Late", "Started", "Check units" }, Column(table, "Description").Where(d => d != ""));
 
             // A collapsed component group stays collapsed when a status filter rebuilds the rows.
+            // A cell without a value sorts as empty text.
+            grid.Rows.Cast<OutlookGridViewRow>().First(r => !r.IsGroupRow && (string)r.Cells["Component"].Value == "").Cells["Component"].Value = null;
             Raise(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(grid.Columns["Component"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
             int w1 = grid.Rows.Cast<OutlookGridViewRow>().ToList().FindIndex(r => r.IsGroupRow && (string)r.Group.Value == "W1");
             Raise(grid, "OnCellMouseDown", new DataGridViewCellMouseEventArgs(0, w1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));

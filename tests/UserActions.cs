@@ -30,6 +30,25 @@ static class UserActions
         return answer;
     }
 
+    /// <summary>
+    /// A timer that answers each message box that opens with the result and keeps its caption.
+    /// Dispose it once the boxes have been answered.
+    /// </summary>
+    public static IDisposable AnswerBoxes(DialogResult result, List<string> captions)
+    {
+        var answer = new Timer { Interval = 50 };
+        answer.Tick += (s, e) =>
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                captions.Add(box.Text);
+                box.DialogResult = result;
+            }
+        };
+        answer.Start();
+        return answer;
+    }
+
     /// <summary>Calls a control's protected On... or Process... method, as its window does on a mouse or key event.</summary>
     public static object Raise(object target, string method, params object[] args) =>
         target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic)

@@ -75,6 +75,23 @@ public class ViewerTests
 
             Item(dlg, "btnHelp").PerformClick();
             Assert.True(help);
+
+            // A trace over several lines stays one CSV field.
+            var boxes = new List<string>();
+            dlg.AddFailure(5, "line 1\nline 2");
+            Item(dlg, "tbFail").PerformClick();
+            using (Answer(path, "Save"))
+            using (AnswerBoxes(DialogResult.OK, boxes))
+                Item(dlg, "btnSave").PerformClick();
+            Assert.Contains("5,\"line 1\nline 2\",", File.ReadAllText(path));
+
+            // A file that cannot be written is reported.
+            boxes.Clear();
+            using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            using (Answer(path, "Save"))
+            using (AnswerBoxes(DialogResult.OK, boxes))
+                Item(dlg, "btnSave").PerformClick();
+            Assert.Contains("Save", boxes);
         }
         File.Delete(path);
     }

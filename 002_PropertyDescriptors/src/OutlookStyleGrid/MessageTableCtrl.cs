@@ -209,6 +209,13 @@ namespace OutlookStyleGrid
             clear();
             if (doc != null)
             {
+                if (xmlDoc != null)
+                {
+                    // Removing the handler from the document loaded before keeps a former document
+                    // from adding rows, and keeps it attached only once when the same document is
+                    // loaded again.
+                    xmlDoc.NodeInserted -= new XmlNodeChangedEventHandler(cDocument_NodeInserted);
+                }
                 xmlDoc = doc;
                 this.sNamespace = doc.DocumentElement.Attributes["name"].Value.ToString();
                 toolStripLabelTableName.Text = sNamespace;
@@ -219,13 +226,6 @@ namespace OutlookStyleGrid
                 {
                     sortColumn();
                 }
-                if (xmlDoc != null)
-                {
-                    // Removing the handler before adding it keeps it attached only once when the
-                    // same document is loaded again.
-                    xmlDoc.NodeInserted -= new XmlNodeChangedEventHandler(cDocument_NodeInserted);
-                }
-
                 XmlNode messages = doc.SelectSingleNode("descendant::messagelist");
                 // New messages are tracked only when a messagelist element exists. Without one,
                 // xmlPeer keeps its earlier value.

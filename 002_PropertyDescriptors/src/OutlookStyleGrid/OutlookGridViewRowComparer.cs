@@ -39,10 +39,10 @@ internal class OutlookGridViewRowComparer : IComparer
         OutlookGridViewRow row2 = (OutlookGridViewRow)y;
 
         // Values compare as culture-sensitive text, so "10" sorts before "9"; a cell whose Value
-        // is null throws here.
+        // is null compares as empty text.
         int result = string.Compare(
-            row1.Cells[columnIndex].Value.ToString(),
-            row2.Cells[columnIndex].Value.ToString());
+            Convert.ToString(row1.Cells[columnIndex].Value),
+            Convert.ToString(row2.Cells[columnIndex].Value));
 
         // Descending just negates the ascending result, so rows that compare equal stay equal
         // either way.

@@ -166,8 +166,9 @@ namespace PropertyDescriptors
         }
 
         /// <summary>
-        /// Passes a zero owner window. A result of 0 maps to OK, 1 maps to Cancel, and any other
-        /// HRESULT maps to None.
+        /// Passes a zero owner window. A result of 0 maps to OK, 1 or the cancelled HRESULT that
+        /// the dialog gives when the user cancels maps to Cancel, and any other HRESULT maps to
+        /// None.
         /// </summary>
         private static DialogResult Show(object dlg)
         {
@@ -180,6 +181,7 @@ namespace PropertyDescriptors
                         return DialogResult.OK;
 
                     case 1:
+                    case unchecked((int)0x800704C7):
                         return DialogResult.Cancel;
                 }
             }

@@ -353,8 +353,8 @@ namespace PropertyDescriptors
             Color fgColor = this.oHatchDescriptor.cForegroundColor;
             Color bgColor = this.oHatchDescriptor.cBackgroundColor;
 
-            System.Drawing.Drawing2D.HatchBrush hatch = new System.Drawing.Drawing2D.HatchBrush(hs, fgColor, bgColor);
-            g.FillRectangle(hatch, e.Bounds);
+            using (System.Drawing.Drawing2D.HatchBrush hatch = new System.Drawing.Drawing2D.HatchBrush(hs, fgColor, bgColor))
+                g.FillRectangle(hatch, e.Bounds);
 
         }
 
@@ -509,6 +509,8 @@ namespace PropertyDescriptors
             // Draw the line
 
             e.Graphics.DrawLine(pen, p, d);
+            pen.Dispose();
+            b.Dispose();
         }
     }
 #endregion
@@ -697,6 +699,8 @@ namespace PropertyDescriptors
             // Draw the line
 
             e.Graphics.DrawLine(pen, p, d);
+            pen.Dispose();
+            b.Dispose();
         }
     }
     #endregion LineWeightDescriptor

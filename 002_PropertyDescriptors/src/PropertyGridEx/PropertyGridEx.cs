@@ -85,6 +85,9 @@ namespace PropertyGridEx
             if (findGridViewEditControl()?.Focused == true)
                 typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(getGridControl(), new object[] { Keys.Enter });
             GridItemCollection items = getGridItems();
+            // Without a selected object the grid has no rows to move to.
+            if (items == null)
+                return false;
             GridItem nextItem = SelectedGridItem;
             int i = 0;
             // The first loop stops one short of the end, so items[i+1] stays in range.
@@ -108,7 +111,7 @@ namespace PropertyGridEx
             // instead of wrapping again.
             if ( bResetTab && (items.Count > 0) )
             {
-                for (i=0; i < Count; i++ )
+                for (i=0; i < items.Count; i++ )
                 {
                     nextItem = items[i];
                     if ( ( ! nextItem.Expandable ) && ( ! nextItem.PropertyDescriptor.IsReadOnly ) )
@@ -501,15 +504,16 @@ namespace PropertyGridEx
             // the label width, the value read above is still the one put back.
             base.OnResize(e);
 
-            // A missing or non-int field leaves -1, and then no splitter move is made.
+            // A missing or non-int field leaves -1, and then no splitter move is made. The stored
+            // fraction is scaled; without one (-1) the pixel width is kept.
             if (labelWidthInt > 0)
             {
-                if (RelativeSplitterPosition > 0 &&
-                    RelativeSplitterPosition < 1)
+                if (relativeSplitterPosition > 0 &&
+                    relativeSplitterPosition < 1)
                 {
                     // Converts the fraction to pixels of the whole control width, rounded to the
                     // nearest pixel. For example, 0.3 * 400 + 0.5 = 120.5, which truncates to 120.
-                    setSplitterPosition((int)(RelativeSplitterPosition * Width + 0.5));
+                    setSplitterPosition((int)(relativeSplitterPosition * Width + 0.5));
                 }
                 else
                 {

@@ -134,7 +134,7 @@ namespace PropertyViewer {
       }
     }
     void btnSave_Click(object sender, System.EventArgs e) {
-      // Any exception, including file write errors, is swallowed, so the user sees no message.
+      // A file that cannot be written is reported to the user.
       try {
         if(oSaveFileDialog.ShowDialog() == DialogResult.OK) {
           DataGridView grid = GridView;
@@ -151,8 +151,8 @@ namespace PropertyViewer {
           }
         }
       }
-      catch(Exception) {
-        // ignore
+      catch(Exception ex) {
+        MessageBox.Show(ex.Message,"Save",MessageBoxButtons.OK,MessageBoxIcon.Error);
       }
     }
 
@@ -167,9 +167,9 @@ namespace PropertyViewer {
       }
     }
     string CSVQuote(string text) {
-      // A field is quoted only if it holds a comma or a double quote. Inner quotes are doubled, so
-      // a"b,c becomes "a""b,c".
-      bool bq = text.IndexOf(',') >= 0;
+      // A field is quoted only if it holds a comma, a line break or a double quote. Inner quotes
+      // are doubled, so a"b,c becomes "a""b,c".
+      bool bq = text.IndexOfAny(new char[] { ',', '\r', '\n' }) >= 0;
       bool qq = text.IndexOf('\"') >= 0;
       if(bq || qq) {
         if(qq)

@@ -113,7 +113,7 @@ namespace PropertyViewer
                     bounds.Height - 2);
                 e.Graphics.FillRectangle(brushWhite, bounds);
 
-                // Splits the inner area into two gradient bands. For example, a 24-pixel clip
+                // Splits the inner area into two gradient bands. For example, a 24-pixel tab
                 // gives rect height 22 and iMiddle 10. The top band is 10 rows from Top+1, and the
                 // bottom band is 11 rows from Top+10.
                 int iMiddle = (rect.Height - 1) / 2;

@@ -65,7 +65,7 @@ namespace XDocUtility
             XElement ele = paramlist.Elements("param").FirstOrDefault(a => (string)a.Attribute("name") == name);
             if (ele != null)
             {
-                return (string)ele.Attribute("value");
+                return (string)ele.Attribute("value") ?? "";
             }
 
             return "";
@@ -266,7 +266,7 @@ namespace XDocUtility
                 case SearchType.DATALABLE:
                     return container.Descendants("User").AsParallel().Where(a => (string)a.Attribute("defn") == "master:datalabel" && a.DescendantsAndSelf().Any(fncElementMatch)).ToArray();
                 case SearchType.GRAPH_CURVE_PLOT:
-                    return container.Descendants().AsParallel().Where(a => (a.Name == "Frame" && ((string)a.Attribute("classid") == "PlotFrame" || (string)a.Attribute("classid") == "GraphFrame")) || (a.Name == "Curve" && (string)a.Attribute("classid") == "Curve" && a.DescendantsAndSelf().Any(fncElementMatch))).ToArray();
+                    return container.Descendants().AsParallel().Where(a => (a.Name == "Frame" && ((string)a.Attribute("classid") == "PlotFrame" || (string)a.Attribute("classid") == "GraphFrame") && a.DescendantsAndSelf().Any(fncElementMatch)) || (a.Name == "Curve" && (string)a.Attribute("classid") == "Curve" && a.DescendantsAndSelf().Any(fncElementMatch))).ToArray();
                 case SearchType.IMPORT_EXPORT:
                     return container.Descendants("User").AsParallel().Where(a => ((string)a.Attribute("defn") == "master:import" || (string)a.Attribute("defn") == "master:export") && a.DescendantsAndSelf().Any(fncElementMatch)).ToArray();
                 case SearchType.NODELABEL:

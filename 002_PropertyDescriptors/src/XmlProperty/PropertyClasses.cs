@@ -105,7 +105,8 @@ namespace XmlProperty
             // The sorter orders items by their current position, so sorting keeps them where they
             // were inserted.
             oListView.ListViewItemSorter = new Order(oListView);
-            foreach (string colour in list.Split(';'))
+            // An empty list gives no tile; only the add tile follows.
+            foreach (string colour in list.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 // The item text keeps the untrimmed entry so Value writes it back unchanged; only
                 // the colour lookup uses the trimmed text.
@@ -501,12 +502,18 @@ namespace XmlProperty
                     Directory.CreateDirectory(folder_path);
 
                 var task = Microsoft.Web.WebView2.Core.CoreWebView2Environment.CreateAsync(userDataFolder: folder_path);
-                Task.WaitAll( new Task[] { task } );
-
-                // This call is not awaited. Completion arrives in
-                // oBrowser_CoreWebView2InitializationCompleted, which sets bIsIntialized and
-                // navigates.
-                this.oBrowser.EnsureCoreWebView2Async(task.Result);
+                // The environment is completed through this thread's message loop, so it is not
+                // waited for here: the browser is set up, or the failure reported, once it is done.
+                task.ContinueWith(t =>
+                {
+                    if (t.IsFaulted)
+                        onError?.Invoke(this, new ErrorEventArgs(t.Exception.InnerException));
+                    else
+                        // This call is not awaited. Completion arrives in
+                        // oBrowser_CoreWebView2InitializationCompleted, which sets bIsIntialized
+                        // and navigates.
+                        this.oBrowser.EnsureCoreWebView2Async(t.Result);
+                }, TaskScheduler.FromCurrentSynchronizationContext());
             }
             catch (Exception ex)
             {
@@ -610,46 +617,56 @@ namespace XmlProperty
         }
         protected async void InializeData()
         {
-            if (this.oBrowser?.CoreWebView2 == null)
-                return;
-            if (!bIsIntialized)
-                return;
-            if (!bIsLoaded)
-                return;
-            if (DataSource == null)
-                return;
-
-            JsonObject obj = DataSource.GetData();
-            if (obj == null)
-                return;
-
-            // Version 0 pages get their data from the query string. Stopping here also ends the
-            // cycle where the re-navigation below completes and calls this method again.
-            if (iVersion == 0)
-                return;
-
-            string result = await this.oBrowser.CoreWebView2.ExecuteScriptAsync("dynhelp.getVersion()");
-            // Any probe result that is not an integer, such as the text null, falls back to
-            // version 0.
-            if (!int.TryParse(result, out this.iVersion))
-                this.iVersion = 0;
-
-            if (iVersion == 0)
+            // As an async void method it passes no exception to its caller: a failure, also one
+            // after the await such as a control torn down during the probe, is reported here.
+            try
             {
-                Navigate(); 
-                return;
+                if (this.oBrowser?.CoreWebView2 == null)
+                    return;
+                if (!bIsIntialized)
+                    return;
+                if (!bIsLoaded)
+                    return;
+                if (DataSource == null)
+                    return;
+
+                JsonObject obj = DataSource.GetData();
+                if (obj == null)
+                    return;
+
+                // Version 0 pages get their data from the query string. Stopping here also ends the
+                // cycle where the re-navigation below completes and calls this method again.
+                if (iVersion == 0)
+                    return;
+
+                string result = await this.oBrowser.CoreWebView2.ExecuteScriptAsync("dynhelp.getVersion()");
+                // Any probe result that is not an integer, such as the text null, falls back to
+                // version 0.
+                if (!int.TryParse(result, out this.iVersion))
+                    this.iVersion = 0;
+
+                if (iVersion == 0)
+                {
+                    Navigate(); 
+                    return;
+                }
+
+                if (iVersion == 1)
+                {
+                    // Backslashes are doubled before quotes are escaped, so the backslashes added for
+                    // quotes are not doubled again: a"b becomes a\"b inside the quoted argument. A
+                    // null language is formatted as nothing.
+                    string language = this.DataSource.Language?.Replace("\\", "\\\\").Replace("\"", "\\\"");
+                    // The language goes first and the data object second, despite the placeholder
+                    // numbering.
+                    string executed = string.Format("dynhelp.init(\"{1}\", {0})", obj.ToString(), language);
+                    this.oBrowser.CoreWebView2.ExecuteScriptAsync(executed);
+                }
             }
-
-            if (iVersion == 1)
+            catch (Exception ex)
             {
-                // Backslashes are doubled before quotes are escaped, so the backslashes added for
-                // quotes are not doubled again: a"b becomes a\"b inside the quoted argument. A
-                // null language is formatted as nothing.
-                string language = this.DataSource.Language?.Replace("\\", "\\\\").Replace("\"", "\\\"");
-                // The language goes first and the data object second, despite the placeholder
-                // numbering.
-                string executed = string.Format("dynhelp.init(\"{1}\", {0})", obj.ToString(), language);
-                this.oBrowser.CoreWebView2.ExecuteScriptAsync(executed);
+                if (Exceptions.IsCritical(ex)) throw;
+                onError?.Invoke(this, new ErrorEventArgs(ex));
             }
         }
 

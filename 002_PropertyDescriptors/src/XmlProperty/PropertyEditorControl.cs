@@ -649,6 +649,7 @@ namespace XmlProperty
 				this.IsLoaded = true;
 				this.propertyGrid.CommentLines = this.iCommentLines;
 			}
+			base.OnLoad(e);
 		}
 
 		public bool IsFormWriter { get; set; } = false;
@@ -974,6 +975,11 @@ namespace XmlProperty
 					// Nothing changes unless both elements are given and the form has child nodes.
 					if (paramlist != null && form != null && !(form.ChildNodes.Count <= 0))
 					{
+						// The nodes of a paramlist shown before are dropped, so that lookups find
+						// this one's.
+						if (this.xmlParamlist != null)
+							foreach (XmlNode xml in this.xmlParamlist.ChildNodes)
+								this.aProperties.Remove(xml);
 						this.xmlParamlist = paramlist;
 						// The form is copied into its own document, so later "//category" searches
 						// cover only this form.
@@ -1039,8 +1045,9 @@ namespace XmlProperty
 				int imax = list.Count;
 				for (int i = 0; i < imax; i++)
 				{
+					// Comments and other non-element nodes are skipped.
 					XmlElement xml = list[i] as XmlElement;
-					if (xml.Name == "parameter")
+					if (xml != null && xml.Name == "parameter")
 					{
 						XmlNode node = this.getInstanceXml(xml);
 						if (node != null)
@@ -1189,6 +1196,7 @@ namespace XmlProperty
 							XmlPropertiesCollection props = category?.Props;
 							if(props != null)
 							{
+								j = 0;
 								if (evaluate(props.Condition, eval))
 								{
 									for (int i = 0, n_max = props.Count; i < n_max; i++)
@@ -1201,8 +1209,8 @@ namespace XmlProperty
 											// visible properties. Hidden properties keep their
 											// last Enabled value.
 											bool bVisible = evaluate(xbp.Visibility, eval);
-											// j is a running count of visible properties across
-											// categories and is passed as the property's position.
+											// j counts the visible properties before this one in
+											// its category and is passed as the property's position.
 											// A true result means visibility changed and the grid
 											// needs a refresh.
 											if (xbp.setVisible(bVisible, j))
@@ -1261,7 +1269,7 @@ namespace XmlProperty
 					{
 						if (node.Name == "category")
 						{
-							foreach (XmlElement xml in node.ChildNodes)
+							foreach (XmlElement xml in node.ChildNodes.OfType<XmlElement>())
 							{
 								if (xml.Name == "parameter")
 								{

@@ -52,7 +52,7 @@ namespace XmlProperty
 
             // FocusedCategory is used as an index. If it is out of range, the selected category
             // name is empty.
-            var cat = oControl.Categories.Skip(oControl.FocusedCategory).FirstOrDefault();
+            var cat = oControl.Categories.ElementAtOrDefault(oControl.FocusedCategory);
 
             return new JsonObject(
                 new JsonProperty("dynhelp", new JsonObject(
@@ -150,7 +150,7 @@ namespace XmlProperty
                             {
                                 jsonCE.Add(new JsonObject(
                                     new JsonProperty("value", choice.Value),
-                                    new JsonProperty("enabled", (object)xce.ActiveChoices.Contains(choice))));
+                                    new JsonProperty("enabled", (object)(xce.ActiveChoices == null || xce.ActiveChoices.Contains(choice)))));
                             }
                         }
                         if (jsonCE.Count > 0)

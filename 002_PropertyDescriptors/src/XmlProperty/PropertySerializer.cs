@@ -350,12 +350,13 @@ namespace XmlProperty
                         MessageBoxButtons.YesNo, MessageBoxIcon.Error) == DialogResult.No)
                         return;
 
-                    // With no match, rewinds and uses the first block, skipping its three leading
-                    // lines.
+                    // With no match, rewinds and uses the first block, skipping the "Parameters"
+                    // line and its header with the one blank or non-bracket line before it.
                     reader = new StringReader(input);
                     line = reader.ReadLine();
                     line = reader.ReadLine();
-                    line = reader.ReadLine();
+                    if (line.Length == 0 || !line.Split(',')[0].StartsWith("["))
+                        line = reader.ReadLine();
                 }
 
                 line = reader.ReadLine();
@@ -453,7 +454,7 @@ namespace XmlProperty
         /// </summary>
         protected bool ProcessImportData(string[] text, bool force)
         {
-            if (text == null && text.Count() <= 1)
+            if (text == null || text.Count() <= 1)
                 throw new Exception("Invalid Property File");
 
             int min, max;

@@ -112,8 +112,10 @@ namespace XmlProperty
 
                     OnListChanged(new
                        ListChangedEventArgs(ListChangedType.Reset, -1));
-                    // The list is unsorted again, so the next sort takes a new snapshot.
+                    // The list is unsorted again, so the next sort takes a new snapshot and a new
+                    // item is not sorted in.
                     unsortedItems = null;
+                    sortPropertyValue = null;
                 }
             } catch (Exception ex)
             {
@@ -141,8 +143,8 @@ namespace XmlProperty
                     {
 
                         item = Items[i];
-                        // A null property value throws here and the search returns -1.
-                        if (propInfo.GetValue(item, null).Equals(key))
+                        // A null property value matches no key.
+                        if (object.Equals(propInfo.GetValue(item, null), key))
                             return i;
 
                     }

@@ -163,6 +163,12 @@ namespace XmlTable
         /// </summary>
         public void setDataSet(DataSet ds)
         {
+            // The shown table's handlers are removed, so its later changes do not reach this grid.
+            if (cDataTable != null)
+            {
+                cDataTable.ColumnChanged -= new DataColumnChangeEventHandler(table_CellChanged);
+                cDataTable.TableClearing -= new DataTableClearEventHandler(table_TableClearing);
+            }
             cDataTable = null;
 
             dataGridView1.DataSource = null;
@@ -182,6 +188,11 @@ namespace XmlTable
             {
                 clearComboItems();
                 oDataSet = null;
+                if (cDataTable != null)
+                {
+                    cDataTable.ColumnChanged -= new DataColumnChangeEventHandler(table_CellChanged);
+                    cDataTable.TableClearing -= new DataTableClearEventHandler(table_TableClearing);
+                }
                 cDataTable = null;
                 dataGridView1.DataSource = null;
 
@@ -719,8 +730,9 @@ namespace XmlTable
             {
                 // Get the currently pressed keys
                 Keys key = new KeyEventArgs((Keys)(int)m.WParam | ModifierKeys).KeyCode;
-                // Clear the data in the cells when Delete key is pressed
-                if (key == Keys.Delete && m.Msg == 0x100)
+                // Clear the data in the cells when Delete key is pressed, unless the cell is being
+                // edited: the key then deletes in its text.
+                if (key == Keys.Delete && m.Msg == 0x100 && !dataGridView1.IsCurrentCellInEditMode)
                 {
                     onClear();
                     return true;

@@ -226,11 +226,11 @@ namespace XmlTable
 						for (j = 0; j < choices.Count; j++)
 						{
 							// A choice reads value=text: "1=Yes" gives value "1" and name "Yes".
-							// Text without '=' has no second part, and parts after a second '='
-							// are dropped.
+							// Text without '=' names the choice by its value, and parts after a
+							// second '=' are dropped.
 							string[] pairs = (choices[j] != null ? choices[j].InnerText: string.Empty).Split( new Char []{'='});
 							string val = pairs[0];
-							string txt = pairs[1];
+							string txt = pairs.Length > 1 ? pairs[1] : val;
 
 							XmlElement newValue = xmlDoc.CreateElement("choice");
 							xml_col_schema.AppendChild(newValue);

@@ -120,12 +120,13 @@ namespace XmlTable {
 		public DataRow getDataRow(int index)
 		{
 			// Returns null for -1 and for any index at or past the table's row count. This covers
-			// the grid's new-row line.
+			// the grid's new-row line. A grid row bound to a DataRow gives that row, as sorting
+			// and deleting change the order; in virtual mode the grid's index is the table's.
 			if ((cDataTable!=null)
 			&& (index > -1)
 			&& (index < cDataTable.Rows.Count))
 			{
-				return cDataTable.Rows[index];
+				return this.dataGridView1.VirtualMode ? cDataTable.Rows[index] : getBoundDataRow(this.dataGridView1.Rows[index]);
 			}
 
 			return null;
@@ -149,10 +150,10 @@ namespace XmlTable {
 			 && row!=null
 			 && row.Table == this.cDataTable)
 			{
-				int rows = this.cDataTable.Rows.Count;
+				int rows = this.dataGridView1.Rows.Count;
 				for (int ndx=0; ndx < rows; ++ndx)
 				{
-					if (this.cDataTable.Rows[ndx]==row)
+					if (this.getDataRow(ndx)==row)
 					{
 						DataGridViewRow selectedRow = this.dataGridView1.Rows[ndx];
 						DataGridViewCell cell = selectedRow.Cells[0];
@@ -231,14 +232,15 @@ namespace XmlTable {
 			DataGridViewCell cell = this.dataGridView1.CurrentCell;
 			if (cell!=null)
 			{
-				System.Windows.Forms.Clipboard.SetData(DataFormats.Text, cell.Value.ToString());
+				System.Windows.Forms.Clipboard.SetData(DataFormats.Text, Convert.ToString(cell.Value));
 			}
 		}
 
 		private void onPaste()
 		{
 			DataGridViewCell cell = this.dataGridView1.CurrentCell;
-			if (cell!=null && cell.ReadOnly==false)
+			// A clipboard without text pastes nothing.
+			if (cell!=null && cell.ReadOnly==false && System.Windows.Forms.Clipboard.ContainsData(DataFormats.Text))
 			{
 				setCellValue(cell.RowIndex, cell.ColumnIndex, System.Windows.Forms.Clipboard.GetData(DataFormats.Text));
 			}
@@ -249,7 +251,7 @@ namespace XmlTable {
 			DataGridViewCell cell = this.dataGridView1.CurrentCell;
 			if (cell!=null && cell.ReadOnly==false)
 			{
-				System.Windows.Forms.Clipboard.SetData(DataFormats.Text, cell.Value.ToString());
+				System.Windows.Forms.Clipboard.SetData(DataFormats.Text, Convert.ToString(cell.Value));
 				setCellValue(cell.RowIndex, cell.ColumnIndex, getDefaultCellValue(cell.ColumnIndex));
 			}
 		}

@@ -29,6 +29,7 @@ namespace PropertyDescriptors.XmlDialog
         {
             string txt = XmlConvert.VerifyXmlChars(System.Convert.ToString(value).Trim());
             if (txt == null) txt = String.Empty;
+            text = txt;
             PropertyValue = txt;
         }
 

@@ -168,25 +168,29 @@ namespace PropertyDescriptors.XmlDialog
         {
             if ( iEditorType == EditorType.String)
             {
-                XmlRelativeStringDialog oXmlStringDialog = new XmlRelativeStringDialog();
-                oXmlStringDialog.Value = sValue;
-                oXmlStringDialog.MacrosDataSource = oMacros;
-                DialogResult retVal = oXmlStringDialog.ShowDialog();
-                if (retVal == DialogResult.OK)
+                using (XmlRelativeStringDialog oXmlStringDialog = new XmlRelativeStringDialog())
                 {
-                    sValue = oXmlStringDialog.Value;
+                    oXmlStringDialog.Value = sValue;
+                    oXmlStringDialog.MacrosDataSource = oMacros;
+                    DialogResult retVal = oXmlStringDialog.ShowDialog();
+                    if (retVal == DialogResult.OK)
+                    {
+                        sValue = oXmlStringDialog.Value;
+                    }
                 }
             }
             else
             {
-                XmlRelativePathDialog dlg = new XmlRelativePathDialog();
-                dlg.Value = sValue;
-                dlg.MacrosDataSource = oMacros;
-                dlg.ReferencePath = sReferencePath;
-                DialogResult retVal = dlg.ShowDialog();
-                if (retVal == DialogResult.OK)
+                using (XmlRelativePathDialog dlg = new XmlRelativePathDialog())
                 {
-                    sValue = dlg.Value;
+                    dlg.Value = sValue;
+                    dlg.MacrosDataSource = oMacros;
+                    dlg.ReferencePath = sReferencePath;
+                    DialogResult retVal = dlg.ShowDialog();
+                    if (retVal == DialogResult.OK)
+                    {
+                        sValue = dlg.Value;
+                    }
                 }
             }
         }

@@ -36,6 +36,7 @@ namespace PropertyDescriptors.XmlDialog
                     if (sDefaultValue != "")
                     {
                         PropertyValue = sDefaultValue;
+                        this.sSelectedDropName = getDropName(sDefaultValue.ToLower());
                     }
                 }
             }
@@ -68,7 +69,8 @@ namespace PropertyDescriptors.XmlDialog
             try
             {
                 XmlNodeList choices = xmlParameter.SelectNodes("choice");
-                string sValue = xmlProperty.Value.ToLower();
+                // A missing attribute reads as empty, as PropertyValue gives it.
+                string sValue = PropertyValue.ToLower();
                 this.aDropValues = new string[] { "true", "false" };
                 this.aDropNames = new string[2];
 
@@ -79,10 +81,10 @@ namespace PropertyDescriptors.XmlDialog
                 pair = choices[1].InnerText.Split(new char[] { '=' });
                 aDropNames[1] = pair[1].Trim();
                 this.sSelectedDropName = getDropName(sValue);
-                // An unrecognized stored value is changed to "true".
+                // An unrecognized stored value is changed to "true", set through its name.
                 if (this.sSelectedDropName == String.Empty)
                 {
-                    this.SetValue(this, "true");
+                    this.SetValue(this, getDropName("true"));
                 }
             }
             catch (Exception e)

@@ -25,9 +25,9 @@ namespace PropertyDescriptors.XmlDialog
             // a name.
             this.populateDropList(); // Name, value pairs
 			this.populateHelpText(); // non-overwrite help text per choice
-            // A stored value with no matching choice leaves an empty selection, not the first
-            // entry.
-            this.sSelectedDropName = this.getDropName(this.PropertyValue);
+            // A name that populateDropList has already chosen is kept. Otherwise a stored value with
+            // no matching choice leaves an empty selection, not the first entry.
+            this.sSelectedDropName = this.sSelectedDropName ?? this.getDropName(this.PropertyValue);
         }
 		#endregion Constructor
 

@@ -40,8 +40,7 @@ namespace PropertyDescriptors.XmlDialog
                 if (isInteger)
                 {
                     int tempValue;
-                    // Digits that overflow Int32 fail TryParse but are still accepted unchecked,
-                    // because noErrors is set regardless.
+                    // Digits that overflow Int32 fail TryParse and are not accepted.
                     bool success = Int32.TryParse(sNewValue, out tempValue);
                     if (success)
                     {
@@ -55,8 +54,8 @@ namespace PropertyDescriptors.XmlDialog
                             MessageBox.Show(sb.ToString(), DisplayName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return;
                         }
+                        noErrors = true;
                     }
-                    noErrors = true;
                 }
 
                 if (!noErrors)
@@ -80,9 +79,8 @@ namespace PropertyDescriptors.XmlDialog
 
                 if ( noErrors )
                 {
-                    // Stores the untrimmed input, even though the checks were done on the trimmed
-                    // text.
-                    string new_value = value.ToString();
+                    // Stores the trimmed text that the checks were done on.
+                    string new_value = sValue;
                     PropertyValue = new_value;
                 }
                 else

@@ -195,8 +195,9 @@ namespace PropertyDescriptors.XmlDialog
 				if (s == string.Empty)
 				{
                     // When neither a default nor a min attribute exists, the lower limit is
-                    // Double.MinValue and that value is written out.
-                    s = this.lowerLimit.ToString();
+                    // Double.MinValue and that value is written out, in the round-trip form of
+                    // oCulture that parses back.
+                    s = this.lowerLimit.ToString("R", oCulture);
 				}
 				if (s.Length > 0)
 				{

@@ -87,7 +87,12 @@ namespace PropertyDescriptors.XmlDialog
                 string sDefault = xDefaultValueNode != null ? xDefaultValueNode.InnerText : "";
                 if (sDefault != string.Empty)
                 {
+                    // The evaluate and common copies are kept in step, as the bit setter does.
                     PropertyValue = sDefault;
+                    if (xmlEvaluateAttr != null)
+                        xmlEvaluateAttr.Value = sDefault;
+                    if (xmlCommonAttr != null)
+                        xmlCommonAttr.Value = sDefault;
                 }
             }
         }

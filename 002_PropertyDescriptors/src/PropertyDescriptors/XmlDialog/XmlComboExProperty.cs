@@ -136,8 +136,8 @@ namespace PropertyDescriptors.XmlDialog
                 sSelectedDropName = getDropName(PropertyValue);
                 if (sSelectedDropName == string.Empty)
                 {
-                    sSelectedDropName = getDropName(aDropNameList[0]);
-                    PropertyValue = aDropNameList[0];
+                    sSelectedDropName = aDropNameList[0];
+                    PropertyValue = aDropValueList[0];
                 }
             }
             catch (Exception ex)
@@ -285,10 +285,12 @@ namespace PropertyDescriptors.XmlDialog
                         string sDropText = xmlDropList[i].InnerText;
                         if (sDropText != null)
                         {
-                            // Only the text before '=' is used; SetValue writes "path = path" so
-                            // both halves match.
+                            // Only the text before the " = " that SetValue writes between the two
+                            // halves of "path = path" is used, so a path may hold '='; text
+                            // without it is cut at its first '='.
+                            int iSeparator = sDropText.IndexOf(" = ");
                             string s = sDropText.Substring(
-                                0, sDropText.IndexOf('=')).Trim();
+                                0, iSeparator >= 0 ? iSeparator : sDropText.IndexOf('=')).Trim();
                             aDropValueList.Add(s);
                             aDropNameList.Add(s);
                         }

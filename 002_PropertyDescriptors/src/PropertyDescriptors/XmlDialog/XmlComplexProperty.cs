@@ -107,7 +107,8 @@ namespace PropertyDescriptors.XmlDialog {
             if (xmlParameter!=null) {
                 string sValue=DefaultValue;
                 // Without a usable default, both parts take the minimum, e.g. min 0 gives "0, 0".
-                if (sValue==string.Empty||!sValue.Contains(",")) sValue=dMin+", "+dMin;
+                // The minimum is written in the culture and round-trip form that tryParse reads.
+                if (sValue==string.Empty||!sValue.Contains(",")) sValue=dMin.ToString("R", oCulture)+", "+dMin.ToString("R", oCulture);
                 // Output parameters are never given a default value.
                 if (sValue.Length>0&&xmlParameter.GetAttribute("intent")!="Output") {
                     string sUnit=xmlParameter.GetAttribute("unit");
@@ -188,7 +189,8 @@ namespace PropertyDescriptors.XmlDialog {
         #region Properties
         public override object ConvertedValue {
             get {
-                bool isResult=tryParse(PropertyValue, out double re, out double im);
+                // The stored "[unit]" is left out of the test; ConvertComplex reads it.
+                bool isResult=tryParse(PropertyValue.Split('[')[0], out double re, out double im);
                 // Only parsable values are converted; substitutions and variables are returned as
                 // text.
                 if (isResult) return global::XmlProperty.Evaluater.ConvertComplex(PropertyValue, sUnit);

@@ -43,6 +43,8 @@ namespace PropertyDescriptors.XmlDialog
 			}
 			catch (Exception e)
 			{
+				// A refused value leaves the row out of edit mode, with no proposed version.
+				this.cDataRow.CancelEdit();
 				throw new Exception(e.ToString());
 			}
 		}

@@ -99,8 +99,9 @@ namespace PropertyDescriptors.XmlDialog {
             get { return typeof(string); }
         }
         public override bool ShouldSerializeValue(object component) {
-            // Dereferences both attributes, so they must be bound.
-            return InitialValue!=string.Format("{0},{1}", attributeX.Value, attributeY.Value);
+            // The point in memory is the bound attributes' value, or the only one when they are not
+            // bound.
+            return InitialValue!=string.Format("{0},{1}", ptLocation.X, ptLocation.Y);
         }
         public override void setDescription() {
             if (HelpMode=="Overwrite") {

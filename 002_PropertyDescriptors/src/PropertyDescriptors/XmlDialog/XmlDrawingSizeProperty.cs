@@ -83,8 +83,9 @@ namespace PropertyDescriptors.XmlDialog {
         }
 
         public override bool ShouldSerializeValue(object component) {
-            // Dereferences both attributes, so they must be bound.
-            return InitialValue!=string.Format("{0},{1}", attributeCX.Value, attributeCY.Value);
+            // The size in memory is the bound attributes' value, or the only one when they are not
+            // bound.
+            return InitialValue!=string.Format("{0},{1}", szBounds.Width, szBounds.Height);
         }
         public override void setDescription() {
             try {

@@ -26,8 +26,7 @@ namespace PropertyDescriptors.XmlDialog
                 {
                     // parse the file name out of the path
                     string sFilename = Path.GetFileName(val);
-                    // GetDirectoryName returns null for a root path, and the IndexOfAny call that
-                    // follows would then throw.
+                    // GetDirectoryName returns null for a root path, which has no path to check.
                     string sPath = Path.GetDirectoryName(val);
 
                     // Invalid input shows a message and returns, leaving PropertyValue unchanged.
@@ -36,7 +35,7 @@ namespace PropertyDescriptors.XmlDialog
                         MessageBox.Show(String.Format("\"{0}\" has invalid filename characters!", val), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;
                     }
-                    else if (sPath.IndexOfAny(Path.GetInvalidPathChars()) > -1)
+                    else if (sPath != null && sPath.IndexOfAny(Path.GetInvalidPathChars()) > -1)
                     {
                         MessageBox.Show(String.Format("\"{0}\" has invalid path characters!", val), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return;

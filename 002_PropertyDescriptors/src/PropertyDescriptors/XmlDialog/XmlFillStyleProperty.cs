@@ -36,8 +36,8 @@ namespace PropertyDescriptors.XmlDialog {
 
         public override object parse(string value) {
             int i;
-            // This reads PropertyValue, not the argument, so it returns the current stored style.
-            if (!int.TryParse(PropertyValue, out i)) return FillStyle.Hollow;
+            // Non-integer text reads as Hollow, as in GetValue.
+            if (!int.TryParse(value, out i)) return FillStyle.Hollow;
             return (FillStyle)i;
         }
     }

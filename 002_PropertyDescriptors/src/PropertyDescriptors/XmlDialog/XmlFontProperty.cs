@@ -63,13 +63,13 @@ namespace PropertyDescriptors.XmlDialog
             }
         }
         /// <summary>
-        /// The argument is ignored; the result always comes from the current PropertyValue.
+        /// A string the converter rejects gives Tahoma 9.
         /// </summary>
         public override object parse(string value)
         {
             try
             {
-                Font f = oConverter.ConvertFromString(this.PropertyValue) as Font;
+                Font f = oConverter.ConvertFromString(value) as Font;
                 return f;
             }
             catch(ArgumentException)

@@ -29,8 +29,8 @@ namespace PropertyDescriptors.XmlDialog
 				this.cDataSection = (XmlCDataSection)xmlProperty.FirstChild;
 			else
 			{
-				// create a new cData section if not available
-				this.cDataSection = xmlProperty.OwnerDocument.CreateCDataSection("true");
+				// create a new, empty cData section if not available
+				this.cDataSection = xmlProperty.OwnerDocument.CreateCDataSection(string.Empty);
 				xmlProperty.PrependChild(this.cDataSection);
 			}
 			this.InitialValue = PropertyValue;

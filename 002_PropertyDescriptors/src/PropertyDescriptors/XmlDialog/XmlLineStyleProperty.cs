@@ -70,6 +70,7 @@ namespace PropertyDescriptors.XmlDialog
         }
         public override void ResetValue(object component) { 
             PropertyValue = DefaultValue; 
+            oStyle = (DashStyle)parse(PropertyValue);
         } 
         public override Type PropertyType { get { return typeof(DashStyle); } }
         
@@ -119,6 +120,8 @@ namespace PropertyDescriptors.XmlDialog
           Brush brush=new SolidBrush(SystemColors.Window); 
           e.Graphics.FillRectangle(brush,rect); 
           e.Graphics.DrawLine(pen,p1,p2); 
+          pen.Dispose();
+          brush.Dispose();
       } 
     }
 }

@@ -56,13 +56,13 @@ namespace PropertyDescriptors.XmlDialog
                     var ownerPropDoc = xmlProperty.OwnerDocument;
                     var ownerParamDoc = xmlParameter.OwnerDocument;
 
-                    // SelectNodes returns a snapshot list, so removing children while iterating it
-                    // does not skip nodes.
-                    foreach (XmlNode child in xmlProperty.SelectNodes("item"))
+                    // SelectNodes reads its nodes as it goes, so they are copied to a list before
+                    // any is removed; otherwise the removal stops after the first.
+                    foreach (XmlNode child in xmlProperty.SelectNodes("item").Cast<XmlNode>().ToList())
                     {
                         xmlProperty.RemoveChild(child);
                     }
-                    foreach (XmlNode child in xmlParameter.SelectNodes("item"))
+                    foreach (XmlNode child in xmlParameter.SelectNodes("item").Cast<XmlNode>().ToList())
                     {
                         xmlParameter.RemoveChild(child);
                     }
@@ -256,8 +256,8 @@ namespace PropertyDescriptors.XmlDialog
 
             if (editorBaseType == typeof(UITypeEditor))
             {
-                // The current joined, quoted list is passed as the start folder of the dialog.
-                return new UIMultiFileNameEditor(GetValue((object)this).ToString(), filters);
+                // The folder of the first file is the start folder of the dialog.
+                return new UIMultiFileNameEditor(Values.Select(Path.GetDirectoryName).FirstOrDefault(), filters);
             }
             else
                 return base.GetEditor(editorBaseType);

@@ -118,7 +118,10 @@ namespace PropertyDescriptors.XmlDialog
                 XmlNode vNode = xmlParameter.SelectSingleNode("value");
                 string value = vNode != null ? vNode.InnerText : "";
                 if (value != string.Empty)
+                {
                     PropertyValue = value;
+                    sSelectedDropName = getDropName(PartialValue);
+                }
             }
         }
 

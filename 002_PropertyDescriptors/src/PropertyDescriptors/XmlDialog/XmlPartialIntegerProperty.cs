@@ -70,8 +70,7 @@ namespace PropertyDescriptors.XmlDialog
                 if (regexInt.IsMatch(real_value))
                 {
                     int numVal;
-                    // Digit strings too large for int fail TryParse and skip the range check, yet
-                    // are still accepted.
+                    // Digit strings too large for int fail TryParse and are not accepted.
                     if (int.TryParse(newValue, out numVal))
                     {
                         // For example, with min 1 and max 10, the input 0 or 11 is refused and the
@@ -83,9 +82,9 @@ namespace PropertyDescriptors.XmlDialog
                             System.Windows.Forms.MessageBox.Show(b.ToString(), DisplayName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return;
                         }
-                    }
 
-                    is_integer = true;
+                        is_integer = true;
+                    }
                 }
 
                 // substitution is ok
@@ -131,8 +130,8 @@ namespace PropertyDescriptors.XmlDialog
                     }
                     else
                     {
-                        // The original untrimmed input is stored, not the trimmed value.
-                        setValue = value.ToString();
+                        // The trimmed input is stored, as it was checked.
+                        setValue = newValue;
                     }
                     PartialValue = setValue;
                 }

@@ -106,8 +106,8 @@ namespace PropertyDescriptors.XmlDialog {
             if (xmlParameter != null) {
                 string sValue = DefaultValue; // get the default value as specified in the parameter
                 if (sValue == string.Empty) { // if default value is not given
-                    // dMax.ToString() uses the current culture, whereas parsing uses oCulture.
-                    sValue = dMax.ToString();
+                    // Written in oCulture and in round-trip form, so it parses back.
+                    sValue = dMax.ToString("R", oCulture);
                 }
                 // Output parameters are never given a default here; their value stays as it was.
                 if (sValue.Length > 0 && xmlParameter.GetAttribute("intent") != "Output") {

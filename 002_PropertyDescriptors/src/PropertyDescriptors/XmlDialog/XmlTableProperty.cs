@@ -44,8 +44,8 @@ namespace PropertyDescriptors.XmlDialog {
                 //	to account for the scenario where parameters have been updated (additional rows as an example)
                 XmlNodeList propertyRows = xmlProperty.SelectNodes("row");
                 XmlNodeList paramRows = xmlParameter.SelectNodes("row");
-                // Counts are taken before the rows are aligned, so the caption built below uses
-                // the old property row count.
+                // Counts are taken before the rows are aligned; the property then holds the
+                // parameter's row count, which the caption built below shows.
                 int propRowCount = propertyRows.Count;
                 int paramRowCount = paramRows.Count;
                 int paramColCount = xmlParameter.SelectNodes("column").Count;
@@ -74,10 +74,10 @@ namespace PropertyDescriptors.XmlDialog {
 
                     StringBuilder sbDim = new StringBuilder();
                     if (paramColCount == 1) {
-                        sbDim.AppendFormat("dim ({0})", propRowCount);
+                        sbDim.AppendFormat("dim ({0})", paramRowCount);
                     }
                     else {
-                        sbDim.AppendFormat("dim ({0},{1})", propRowCount, paramColCount);
+                        sbDim.AppendFormat("dim ({0},{1})", paramRowCount, paramColCount);
                     }
 
                     sDisplayValue = sbDim.ToString();
