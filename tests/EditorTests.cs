@@ -302,9 +302,19 @@ public class EditorTests
   <parameter name='DQ' type='AttrDrawingPoint' minx='0' miny='0' maxx='9' maxy='9' snap='1'/>
   <parameter name='DZ' type='AttrDrawingSize' maxw='9' maxh='9'/>
 </category></form>";
+        var boxes = new List<string>();
         using (var ed = new Editor(form, "<paramlist><param name='Z' value='1, 2 [kV]'/></paramlist>"))
         {
             Assert.Equal(Tuple.Create(1.0, 2.0), ((PropertyDescriptors.XmlDialog.XmlBaseProperty)ed.Prop("Z")).ConvertedValue);
+            // The "re, im" form is taken with or without a unit.
+            using (AnswerBoxes(DialogResult.OK, boxes))
+            {
+                ed.Prop("Z").SetValue(null, "3, 4");
+                Assert.Equal("3, 4", ed.Value("Z"));
+                ed.Prop("Z").SetValue(null, "5, 6 V");
+            }
+            Assert.Equal("5, 6 [V]", ed.Value("Z"));
+            Assert.Empty(boxes);
             // Drawing points and sizes without bound attributes live in memory.
             Assert.False(ed.Prop("DQ").ShouldSerializeValue(null));
             Assert.False(ed.Prop("DZ").ShouldSerializeValue(null));
@@ -321,7 +331,6 @@ public class EditorTests
         Assert.Equal("Yes", new PropertyDescriptors.XmlDialog.XmlAttrBooleanProperty(null, parameter).GetValue(null));
 
         // A number too large for an integer is refused, as one out of bounds is.
-        var boxes = new List<string>();
         var integer = new PropertyDescriptors.XmlDialog.XmlPartialIntegerProperty(param, parameter, null);
         using (AnswerBoxes(DialogResult.OK, boxes))
             integer.SetValue(null, "99999999999");

@@ -91,6 +91,14 @@ namespace PropertyDescriptors.XmlDialog {
             string sValueText=Convert.ToString(value);
             // Splits off any unit so that validation sees only the number text.
             parseUnits(ref sValueText, ref sValueUnit);
+            // The split takes the space after the comma of "re, im" for the start of a unit; the
+            // unit is then split off the imaginary part alone.
+            if (sValueText.EndsWith(",")) {
+                string sIm=sValueUnit;
+                sValueUnit=string.Empty;
+                parseUnits(ref sIm, ref sValueUnit);
+                sValueText+=" "+sIm;
+            }
             XmlBaseProperty.Validation valid=validate(sValueText, sValueUnit);
             if (valid==Validation.Valid) {
                 // Puts the unit back as "text [unit]", for example "1, 2 [m]".
