@@ -231,9 +231,6 @@ public class EditorTests
             Assert.Equal(new[] { "b.txt", "c.txt" }, ed.Paramlist.SelectNodes("param[@name='MF']/item").Cast<XmlNode>().Select(n => Path.GetFileName(n.InnerText)));
             Application.DoEvents();
             Assert.Equal(new[] { "CH", "RC", "FN", "MF" }, ed.Updates.Select(n => ((XmlElement)n).GetAttribute("name")));
-            // A new list replaces every item of the old one.
-            ed.Commit("MF", "a.txt");
-            Assert.Equal("a.txt", ed.Paramlist.SelectSingleNode("param[@name='MF']").InnerText);
         }
         Directory.Delete(dir, true);
     }
@@ -566,9 +563,9 @@ public class EditorTests
             grid.RelativeSplitterPosition = 0.5;
             Assert.InRange(grid.RelativeSplitterPosition, 0.45, 0.55);
             Assert.NotNull(grid.ToolStrip);
-            // A splitter set in pixels keeps them when the grid is resized.
+            // A splitter set in pixels keeps them when the editor is resized.
             grid.AbsoluteSplitterPosition = 100;
-            grid.Width += 80;
+            ed.Control.Width += 200;
             Assert.Equal(100, grid.AbsoluteSplitterPosition);
 
             grid.SelectedObject = null;

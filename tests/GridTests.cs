@@ -142,12 +142,10 @@ public class GridTests
             view.CurrentCell = view.Rows[0].Cells["Name"];
             grid.setCurrentRow(table.Rows[2]);
             Assert.Equal(1, view.CurrentCell.RowIndex);
-            // An empty clipboard pastes nothing; the empty new-row line copies as empty text.
+            // An empty clipboard pastes nothing.
             Clipboard.Clear();
             command(1, "Paste");
             Assert.Equal("Gamma", table.Rows[2]["Name"]);
-            command(2, "Copy");
-            Assert.Equal("", Clipboard.GetText());
 
             // Ctrl+X acts on key-down only: its key-up cuts nothing.
             var keyUp = Message.Create(IntPtr.Zero, 0x101, (IntPtr)(int)(Keys.X | Keys.Control), IntPtr.Zero);

@@ -85,13 +85,13 @@ public class ViewerTests
                 Item(dlg, "btnSave").PerformClick();
             Assert.Contains("5,\"line 1\nline 2\",", File.ReadAllText(path));
 
-            // A file that cannot be written is reported.
+            // A file that cannot be written is reported, after the question whether to replace it.
             boxes.Clear();
             using (new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
             using (Answer(path, "Save"))
             using (AnswerBoxes(DialogResult.OK, boxes))
                 Item(dlg, "btnSave").PerformClick();
-            Assert.Contains("Save", boxes);
+            Assert.Equal(2, boxes.Count);
         }
         File.Delete(path);
     }
