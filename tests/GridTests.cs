@@ -268,12 +268,19 @@ public class GridTests
             view.CurrentCell = view.Rows[0].Cells["Name"];
             Assert.Equal("", ds.Tables["BUS"].Rows[1]["Name"].ToString());
 
-            // Delete while a cell is edited is the text box's own; it clears no cell.
+            // Delete clears a cell whose whole text is selected; with the caret in the text, the
+            // key is the text box's own.
+            var delete = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero);
             view.CurrentCell = view.Rows[0].Cells["Name"];
             view.BeginEdit(true);
-            Raise(grid, "ProcessKeyPreview", Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero));
-            view.CancelEdit();
+            var text = (TextBox)view.EditingControl;
+            text.Select(1, 0);
+            Raise(grid, "ProcessKeyPreview", delete);
             Assert.Equal("East", ds.Tables["BUS"].Rows[0]["Name"]);
+            text.SelectAll();
+            Raise(grid, "ProcessKeyPreview", delete);
+            view.CurrentCell = view.Rows[1].Cells["Name"];
+            Assert.Equal("", ds.Tables["BUS"].Rows[0]["Name"].ToString());
 
             grid.displayTable("LINE");
             Assert.Equal("L1", view.Rows[0].Cells["Name"].Value);

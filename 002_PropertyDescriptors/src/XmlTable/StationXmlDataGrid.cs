@@ -730,9 +730,11 @@ namespace XmlTable
             {
                 // Get the currently pressed keys
                 Keys key = new KeyEventArgs((Keys)(int)m.WParam | ModifierKeys).KeyCode;
-                // Clear the data in the cells when Delete key is pressed, unless the cell is being
-                // edited: the key then deletes in its text.
-                if (key == Keys.Delete && m.Msg == 0x100 && !dataGridView1.IsCurrentCellInEditMode)
+                // Clear the data in the cells when Delete key is pressed. A cell is edited as soon as
+                // it is current: while only part of its text is selected, or the caret stands in it,
+                // the key deletes in the text.
+                TextBoxBase text = dataGridView1.EditingControl as TextBoxBase;
+                if (key == Keys.Delete && m.Msg == 0x100 && (text == null || text.SelectionLength == text.TextLength))
                 {
                     onClear();
                     return true;
