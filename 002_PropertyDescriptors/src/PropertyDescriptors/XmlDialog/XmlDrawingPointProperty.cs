@@ -88,7 +88,9 @@ namespace PropertyDescriptors.XmlDialog {
         public override void ResetValue(object component) {
             if (xmlParameter!=null) {
                 string sValue=DefaultValue;
-                ptLocation=new System.Drawing.Point(0, 0);
+                // The default "x,y", when there is one, goes to memory and the bound attributes.
+                ptLocation=sValue.Contains(",") ? (System.Drawing.Point)new System.Drawing.PointConverter().ConvertFromInvariantString(sValue) : new System.Drawing.Point(0, 0);
+                formatAttributeValue(ptLocation);
                 PropertyValue="0,0";
             }
         }

@@ -70,7 +70,9 @@ namespace PropertyDescriptors.XmlDialog {
         public override void ResetValue(object component) {
             if (xmlParameter!=null) {
                 string sValue=DefaultValue;
-                szBounds=new System.Drawing.Size(0, 0);
+                // The default "w,h", when there is one, goes to memory and the bound attributes.
+                szBounds=sValue.Contains(",") ? (System.Drawing.Size)new System.Drawing.SizeConverter().ConvertFromInvariantString(sValue) : new System.Drawing.Size(0, 0);
+                formatAttributeValues(szBounds);
                 PropertyValue="0,0";
             }
         }
